@@ -24,10 +24,8 @@ public class LocalisationController
         TextAsset localeFile = Resources.Load<TextAsset>("Locale/" + languageCode);
         if (localeFile == null)
         {
-            // The fallback path has no "Locale/" prefix, so it looks for a resource named "en" at
-            // the Resources root.
             languageCode = DefaultLanguageCode;
-            localeFile = Resources.Load<TextAsset>(languageCode);
+            localeFile = Resources.Load<TextAsset>("Locale/" + languageCode);
         }
 
         Dictionary<string, object> localsationData = (Dictionary<string, object>)Json.Deserialize(localeFile.text);

@@ -1,0 +1,27 @@
+// The example plays the engine's part: it builds a scene, feeds it frames and input from the
+// commands on standard input, and prints what the screen shows.
+using System;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        if (args.Length != 1 || !Host.Scenes.ContainsKey(args[0]))
+        {
+            Console.Error.WriteLine("usage: dotnet run --project example -- game|sdk|wheel");
+            return 2;
+        }
+        Host.Load(args[0]);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            var output = Host.Run(line);
+            if (output.Length > 0)
+            {
+                Console.WriteLine(output);
+            }
+        }
+        UnityEngine.Engine.Quit();
+        return 0;
+    }
+}

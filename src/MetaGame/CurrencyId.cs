@@ -1,0 +1,10 @@
+namespace MetaGame
+{
+    /// <summary>
+    /// Index into Profile.currencies.
+    /// </summary>
+    public enum CurrencyId
+    {
+        Coins
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace MiniGame
+{
+    public class LaunchBallController : MonoBehaviour
+    {
+    }
+}

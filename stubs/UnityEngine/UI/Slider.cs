@@ -1,0 +1,39 @@
+// Stand-in for Unity's UnityEngine.UI Slider (engine not available here).
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Slider : Selectable
+    {
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        [SerializeField] private float m_MinValue = 0f;
+        [SerializeField] private float m_MaxValue = 1f;
+        [SerializeField] private float m_Value;
+        [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public float minValue { get { return m_MinValue; } set { m_MinValue = value; } }
+
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; } }
+
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        /// <summary>Clamped to minValue..maxValue; a change raises onValueChanged.</summary>
+        public float value
+        {
+            get { return m_Value; }
+            set
+            {
+                float clamped = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                if (clamped == m_Value)
+                {
+                    return;
+                }
+                m_Value = clamped;
+                m_OnValueChanged.Invoke(clamped);
+            }
+        }
+    }
+}

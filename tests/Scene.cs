@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test gets its own PlayerPrefs (its own PERSISTENT_DATA_PATH) and a freshly loaded scene
+/// from the example, and sees the log lines the scene writes.
+/// </summary>
+public abstract class Scene : IDisposable
+{
+    protected readonly List<string> Log = new List<string>();
+    readonly string dataPath = Path.Combine(Path.GetTempPath(), "kick-tests", Guid.NewGuid().ToString("N"));
+
+    protected Scene()
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+        Application.logMessageReceived += OnLog;
+    }
+
+    void OnLog(string message, string stackTrace, LogType type) { Log.Add(message); }
+
+    protected void Load(string scene) { Host.Load(scene); }
+
+    protected string Run(string command) { return Host.Run(command); }
+
+    protected string Show(string path) { return Host.Show(path); }
+
+    protected static T Find<T>(string path) where T : Component { return GameObject.Find(path).GetComponent<T>(); }
+
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        Engine.Reset();
+        Directory.Delete(dataPath, true);
+    }
+}
