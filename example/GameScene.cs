@@ -222,7 +222,7 @@ public static class GameScene
         anim.AddClip("animation_player_level_up_show", 0.5f, t => group.alpha = t);
         anim.AddClip("animation_player_level_up_hide", 0.5f, t => group.alpha = 1 - t);
         levelUp.gameObject.AddComponent<AudioSource>().clip = S.Clip("level_up", 2f);
-        Button(levelUp.transform, "Close", 0, -600, "loc_continue").onClick.AddPersistentListener(GameObject.Find("Game").GetComponent<MetaGameManager>() ?? (UnityEngine.Object)game.gameObject, "HideLevelUp");
+        Button(levelUp.transform, "Close", 0, -600, "loc_continue").onClick.AddPersistentListener(game.GetComponent<MetaGameManager>(), "HideLevelUp");
         return levelUp.Set("anim", anim)
             .Set("titleText", S.Add<TextMeshProUGUI>(levelUp.transform, "Title", 0, 500, 900, 100))
             .Set("levelText", S.Add<TextMeshProUGUI>(levelUp.transform, "Level", 0, 300, 300, 150))

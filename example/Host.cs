@@ -117,11 +117,38 @@ public static class Host
         return parts;
     }
 
+    /// <summary>
+    /// An object by its path of names from a scene root, inactive ones included; "Name[1]" picks
+    /// the second of several children with that name.
+    /// </summary>
+    public static GameObject Find(string path)
+    {
+        IEnumerable<Transform> level = Engine.Roots.Select(r => r.transform);
+        Transform found = null;
+        foreach (var part in path.Trim('/').Split('/'))
+        {
+            var name = part;
+            int index = 0;
+            if (part.EndsWith("]") && part.Contains('['))
+            {
+                name = part.Substring(0, part.LastIndexOf('['));
+                index = int.Parse(part.Substring(name.Length + 1, part.Length - name.Length - 2));
+            }
+            found = level.Where(t => t.name == name).Skip(index).FirstOrDefault();
+            if (found == null)
+            {
+                return null;
+            }
+            level = found.Cast<Transform>();
+        }
+        return found?.gameObject;
+    }
+
     static float Float(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
     static string Click(string path)
     {
-        var go = GameObject.Find(path);
+        var go = Find(path);
         if (go == null)
         {
             return "no object at " + path;
@@ -187,7 +214,7 @@ public static class Host
     /// </summary>
     public static string Send(string path, string call, params string[] args)
     {
-        var go = GameObject.Find(path);
+        var go = Find(path);
         if (go == null)
         {
             return "no object at " + path;
@@ -245,7 +272,7 @@ public static class Host
         }
         if (typeof(UnityEngine.Object).IsAssignableFrom(type))
         {
-            var go = GameObject.Find(s);
+            var go = Find(s);
             return type == typeof(GameObject) ? (object)go : go?.GetComponent(type);
         }
         return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
@@ -273,7 +300,7 @@ public static class Host
         }
         else
         {
-            var go = GameObject.Find(path);
+            var go = Find(path);
             if (go == null)
             {
                 return "no object at " + path;
@@ -318,6 +345,10 @@ public static class Host
                 break;
             case Image image:
                 sb.Append(" color=").Append(Name(image.color));
+                if (image.sprite != null)
+                {
+                    sb.Append(" sprite=").Append(image.sprite.name);
+                }
                 if (!image.enabled)
                 {
                     sb.Append(" (image off)");

@@ -45,13 +45,13 @@ namespace MetaGame
     
         void Update ()
         {
-            // While shown, a fresh tap anywhere except the show-challenges button hides the toast
-            // at once, without waiting for the 4 s close delay.
+            // While shown, a fresh tap anywhere except the show-challenges button closes the toast
+            // once the 4 s close delay has passed.
             if (show)
             {
                 if (GetInput())
                 {
-                    AutoHideToaster();
+                    ButtonHideToaster();
                 }
             }
         }

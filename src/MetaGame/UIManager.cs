@@ -79,9 +79,8 @@ namespace MetaGame
             {
                 connections.bestDistance.gameObject.SetActive(true);
 
-                // Raw ratio without the bar's 0.024 offset, so this marker does not use the same
-                // mapping as the current-distance marker.
-                float t = Mathf.Clamp01(profileManager.BestDistance / profileManager.TargetDistance);
+                // The same 0.024..1 mapping as the bar, so both markers agree at the same distance.
+                float t = Mathf.Clamp01(profileManager.BestDistance / profileManager.TargetDistance) * 0.976f + 0.024f;
 
                 connections.bestDistance.SetPosition(t);
                 connections.bestDistance.SetText(profileManager.BestDistance);
@@ -216,11 +215,11 @@ namespace MetaGame
             if(iapEnabled && DalmevanSauce.IsPremium() == false && !metagameManager.GameInProgress)
             {
                 // iapShown records the last state sent, so the toggles are only driven on a
-                // change. Both branches collapse iapToggle.
+                // change.
                 if(!iapShown)
                 {
                     connections.iapCogToggle.Set(true);
-                    connections.iapToggle.Set(false);
+                    connections.iapToggle.Set(true);
                     iapShown = true;
                 }
             }
