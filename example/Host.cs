@@ -313,6 +313,10 @@ public static class Host
     static void Show(Transform t, int depth, StringBuilder sb)
     {
         var go = t.gameObject;
+        if ((go.hideFlags & HideFlags.HideInHierarchy) != 0)
+        {
+            return;
+        }
         sb.Append(' ', depth * 2).Append(go.name);
         if (!go.activeSelf)
         {

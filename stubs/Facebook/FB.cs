@@ -21,6 +21,11 @@ namespace Facebook.Unity
 
     public static class FB
     {
+        static FB()
+        {
+            Engine.Resetting += () => IsInitialized = false;
+        }
+
         public static bool IsInitialized { get; private set; }
 
         /// <summary>Marks the SDK initialised and calls onInitComplete at once.</summary>
