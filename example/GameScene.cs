@@ -21,6 +21,8 @@ public static class GameScene
     public static void Build()
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
+        // First, so that its Start adjusts the store's lists before the store hides their panels.
+        new GameObject("UiAdjust").AddComponent<UiAdjustSceneController>();
         var camera = new GameObject("Main Camera");
         camera.AddComponent<Camera>();
         camera.AddComponent<EnableCameraDepthInForward>();
@@ -45,7 +47,6 @@ public static class GameScene
             new SoundClip { name = "kick", File = S.Clip("kick", 0.5f), Volume = 1f },
             new SoundClip { name = "crowd", File = S.Clip("crowd", 3f), Volume = 0.6f },
         });
-        new GameObject("UiAdjust").AddComponent<UiAdjustSceneController>();
     }
 
     static void BuildMiniGame()

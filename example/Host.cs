@@ -375,6 +375,15 @@ public static class Host
         {
             sb.Append(" alpha=").Append(group.alpha.ToString("0.##", CultureInfo.InvariantCulture));
         }
+        if (c is Rigidbody body)
+        {
+            sb.Append(" angularVelocity=").Append(body.angularVelocity);
+        }
+        if (c is Renderer renderer && renderer.sharedMaterial != null)
+        {
+            sb.Append(" material=").Append(renderer.sharedMaterial.name).Append(" _MotionAmount=")
+                .Append(renderer.sharedMaterial.GetFloat("_MotionAmount").ToString("0.###", CultureInfo.InvariantCulture));
+        }
         if (c is Animator animator && animator.Parameters.Any())
         {
             sb.Append(" animator{").Append(string.Join(", ", animator.Parameters.Select(p => p.Key + "=" + p.Value))).Append('}');

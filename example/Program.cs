@@ -15,7 +15,15 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            var output = Host.Run(line);
+            string output;
+            try
+            {
+                output = Host.Run(line);
+            }
+            catch (Exception e)
+            {
+                output = "error: " + e;
+            }
             if (output.Length > 0)
             {
                 Console.WriteLine(output);

@@ -29,12 +29,19 @@ public abstract class Scene : IDisposable
 
     protected string Show(string path) { return Host.Show(path); }
 
-    protected static T Find<T>(string path) where T : Component { return GameObject.Find(path).GetComponent<T>(); }
+    protected static T Find<T>(string path) where T : Component { return Host.Find(path).GetComponent<T>(); }
 
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;
         Engine.Reset();
-        Directory.Delete(dataPath, true);
+        foreach (var name in new[] { "DALMEVAN_COHORT", "DALMEVAN_GDPR_APPLICABLE", "DALMEVAN_CROSSPROMO_GAME", "DALMEVAN_NO_FILL" })
+        {
+            Environment.SetEnvironmentVariable(name, null);
+        }
+        if (Directory.Exists(dataPath))
+        {
+            Directory.Delete(dataPath, true);
+        }
     }
 }
