@@ -128,12 +128,13 @@ public class StoreTests : Scene
     public void UnlockPaysEscalatingPriceAndRouletteSelectsNewStrip()
     {
         Open(1000);
-        Run("send Game MetaGameManager.RefreshUI");
+        Run("send Store StoreController.TestShirtBadgeStatus");
         Assert.Equal("1", Badge("Strips"));
         Tab("Strips");
         Assert.Equal("Unlock $500", Find<TextMeshProUGUI>(Strips + "Unlock/Label").text);
         Assert.Equal("", Run("click " + Strips + "Unlock"));
         Assert.Equal(500, PM.GetCurrency(CurrencyId.Coins));
+        Assert.Equal("off", Badge("Strips"));
         Run("run 0.3");
         Assert.True(Host.Find("Store/InputBlocker").activeSelf);
         Assert.Equal("", Run("click Store/InputBlocker/Blocker"));
@@ -203,9 +204,8 @@ public class StoreTests : Scene
         Run("send Game MetaGameManager.ReportDistance 500");
         Run("send Game MetaGameManager.ReportDistance 1000");
         PM.AddCurrency(CurrencyId.Coins, 100000);
-        Run("send Game MetaGameManager.RefreshUI");
         Assert.Equal("2", Badge("Balls"));
-        Assert.Equal("4", Badge("Strips"));
+        Assert.Equal("off", Badge("Strips"));
         Open();
         Assert.Equal("2", Badge("Balls"));
         Assert.Equal("4", Badge("Strips"));

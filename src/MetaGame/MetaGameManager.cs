@@ -74,6 +74,7 @@ namespace MetaGame
             LocalisationController = new LocalisationController();
             UIManager = new UIManager(this, ProfileManager, LocalisationController, uiConnections);
             storeController.Init(this);
+            storeController.TestShirtBadgeStatus();
 
             if (Debug.isDebugBuild)
                 debugFeedbackTexts.SetUp(this);
@@ -92,7 +93,6 @@ namespace MetaGame
         public void RefreshUI()
         {
             UIManager.RefreshUI();
-            storeController.TestShirtBadgeStatus();
         }
 
         /// <summary>
