@@ -3,83 +3,19 @@ using System;
 
 namespace Dalmevan.Sauce.Internal.Ads.MopubMediation
 {
-    public class MopubInterstitial
+    public class MopubInterstitial : MopubFullscreenAd
     {
-        private const string TAG = "MopubInterstitial";
-
-        protected string _adUnit;
-
-        private bool _autoFetch;
-        private bool _loaded;
-
-        public event Action OnAdLoaded;
-        public event Action OnAdFailed;
         public event Action OnComplete;
 
-        /// <param name="autoFetch">Fetch now and again after each show.</param>
-        public MopubInterstitial(string adUnit, bool autoFetch)
+        /// <param name="autoFetch">The callers pass false; fetching on their own is not stood in for.</param>
+        public MopubInterstitial(string adUnit, bool autoFetch) : base("interstitial", adUnit)
         {
-            _adUnit = adUnit;
-            _autoFetch = autoFetch;
-
-            if (_autoFetch)
-            {
-                Fetch();
-            }
         }
 
-        /// <summary>
-        /// Loads on a later frame: IsLoaded and OnAdLoaded, or OnAdFailed when the unit gets no fill.
-        /// </summary>
-        public void Fetch()
+        protected override void Complete()
         {
-            DalmevanLog.Log(TAG, "Fetching interstitial " + _adUnit);
-
-            DalmevanSauceRunner.Later(() =>
-            {
-                if (DalmevanSettings.IsNoFill(_adUnit))
-                {
-                    DalmevanLog.Log(TAG, "Interstitial " + _adUnit + " failed: no fill");
-                    OnAdFailed?.Invoke();
-                }
-                else
-                {
-                    _loaded = true;
-                    DalmevanLog.Log(TAG, "Interstitial " + _adUnit + " loaded");
-                    OnAdLoaded?.Invoke();
-                }
-            });
-        }
-
-        /// <summary>
-        /// Shows the loaded ad, which closes on a later frame (OnComplete).
-        /// </summary>
-        public void Show()
-        {
-            if (!_loaded)
-            {
-                DalmevanLog.Log(TAG, "Interstitial " + _adUnit + " not loaded");
-                return;
-            }
-
-            _loaded = false;
-            DalmevanLog.Log(TAG, "Showing interstitial " + _adUnit);
-
-            DalmevanSauceRunner.Later(() =>
-            {
-                DalmevanLog.Log(TAG, "Interstitial " + _adUnit + " closed");
-                OnComplete?.Invoke();
-
-                if (_autoFetch)
-                {
-                    Fetch();
-                }
-            });
-        }
-
-        public bool IsLoaded()
-        {
-            return _loaded;
+            DalmevanLog.Log("MopubInterstitial", "interstitial " + _adUnit + " closed");
+            OnComplete?.Invoke();
         }
     }
 }

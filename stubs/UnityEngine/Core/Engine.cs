@@ -38,7 +38,6 @@ namespace UnityEngine
             public Object owner;
             public string method;
             public float time;
-            public float repeat;
         }
 
         /// <summary>Builds a scene: lifecycle calls wait until build returns, then Awake/OnEnable run in hierarchy order.</summary>
@@ -95,24 +94,10 @@ namespace UnityEngine
             {
                 if (p.time <= Time.time && invokes.Contains(p))
                 {
-                    if (p.repeat > 0)
-                    {
-                        p.time += p.repeat;
-                    }
-                    else
-                    {
-                        invokes.Remove(p);
-                    }
+                    invokes.Remove(p);
                     if (p.owner)
                     {
-                        if (p.method == null)
-                        {
-                            Destroy(p.owner);
-                        }
-                        else
-                        {
-                            Invoke(p.owner, p.method);
-                        }
+                        Invoke(p.owner, p.method);
                     }
                 }
             }
@@ -362,11 +347,6 @@ namespace UnityEngine
             return r.handle;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine handle, IEnumerator routine)
-        {
-            routines.RemoveAll(r => r.owner == owner && (handle == null || r.handle == handle) && (routine == null || r.root == routine));
-        }
-
         static void Advance(Routine r)
         {
             while (true)
@@ -452,27 +432,17 @@ namespace UnityEngine
 
         // Invoke.
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new Pending { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+            invokes.Add(new Pending { owner = owner, method = method, time = Time.time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            invokes.RemoveAll(p => p.owner == owner && p.method != null && (method == null || p.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(p => p.owner == owner && p.method == method);
+            invokes.RemoveAll(p => p.owner == owner && (method == null || p.method == method));
         }
 
         // Destroy.
-
-        internal static void DestroyLater(Object obj, float t)
-        {
-            invokes.Add(new Pending { owner = obj, method = null, time = Time.time + t });
-        }
 
         internal static void Destroy(Object obj)
         {
@@ -575,8 +545,6 @@ namespace UnityEngine
         {
             var dst = new GameObject(src.name, false, src.transform.GetType());
             dst.transform.CopyFrom(src.transform);
-            dst.tag = src.tag;
-            dst.layer = src.layer;
             map[src] = dst;
             map[src.transform] = dst.transform;
             foreach (var c in src.components)

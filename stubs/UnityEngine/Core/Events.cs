@@ -29,8 +29,6 @@ namespace UnityEngine.Events
             persistent.Add(new PersistentCall { target = target, method = method, args = args });
         }
 
-        public int GetPersistentEventCount() { return persistent.Count; }
-
         protected void InvokePersistent(object dynamicArg, bool hasDynamicArg)
         {
             foreach (var call in persistent.ToArray())

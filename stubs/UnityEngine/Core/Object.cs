@@ -14,8 +14,6 @@ namespace UnityEngine
         public virtual string name { get { return objectName; } set { objectName = value; } }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return instanceId; }
-
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -43,28 +41,10 @@ namespace UnityEngine
             return copy;
         }
 
-        public static Object Instantiate(Object original) { return Engine.Instantiate(original, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Engine.Instantiate(original, parent); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Engine.Instantiate(original, parent); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Instantiate(original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Engine.Instantiate(original, parent); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var copy = (T)Engine.Instantiate(original, null);
-            var go = copy as GameObject ?? (copy as Component)?.gameObject;
-            if (go != null)
-            {
-                go.transform.position = position;
-                go.transform.rotation = rotation;
-            }
-            return copy;
-        }
 
         public static void Destroy(Object obj) { Engine.Destroy(obj); }
-        public static void Destroy(Object obj, float t) { Engine.DestroyLater(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.Destroy(obj); }
         public static void DontDestroyOnLoad(Object target) { }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -72,15 +52,6 @@ namespace UnityEngine
             foreach (var o in Engine.FindAll(typeof(T)))
             {
                 return (T)o;
-            }
-            return null;
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (var o in Engine.FindAll(type))
-            {
-                return o;
             }
             return null;
         }
@@ -95,7 +66,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindAll(type)).ToArray(); }
     }
 
     public enum HideFlags
@@ -118,7 +88,6 @@ namespace UnityEngine
         public TextAsset() : this(string.Empty) { }
         public TextAsset(string text) { content = text; }
         public string text { get { return content; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
         public override string ToString() { return content; }
     }
 }

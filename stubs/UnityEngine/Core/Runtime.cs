@@ -8,14 +8,12 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 
         internal static void Advance(float dt)
         {
@@ -34,7 +32,6 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Application
@@ -46,8 +43,6 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
         public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static string version { get { return "1.0"; } }
 
         /// <summary>From the PERSISTENT_DATA_PATH environment variable, else a folder under the home.</summary>
         public static string persistentDataPath
@@ -66,8 +61,6 @@ namespace UnityEngine
 
         public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "Cache"); } }
 
-        public static void Quit() { Debug.Log("Application.Quit"); }
-
         internal static void Raise(string message, LogType type) { logMessageReceived?.Invoke(message, string.Empty, type); }
     }
 
@@ -77,7 +70,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1080;
         public static int height { get; private set; } = 1920;
-        public static float dpi { get { return 440f; } }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 
         public static void SetResolution(int w, int h, bool fullscreen)
@@ -92,13 +84,7 @@ namespace UnityEngine
         public static bool isDebugBuild { get { return true; } }
 
         public static void Log(object message) { Write(message, LogType.Log); }
-        public static void Log(object message, Object context) { Write(message, LogType.Log); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log); }
-        public static void LogWarning(object message) { Write(message, LogType.Warning); }
-        public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
-        public static void LogError(object message, Object context) { Write(message, LogType.Error); }
-        public static void LogException(Exception e) { Write(e, LogType.Exception); }
 
         static void Write(object message, LogType type)
         {
@@ -111,7 +97,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random();
-        public static void InitState(int seed) { rng = new System.Random(seed); }
         public static float value { get { return (float)rng.NextDouble(); } }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
@@ -146,22 +131,13 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out var i) ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
         public static void DeleteKey(string key)
         {
             Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
             Save();
         }
 

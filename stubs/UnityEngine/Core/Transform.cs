@@ -1,5 +1,5 @@
-// Stand-in for Unity's Transform and RectTransform (the engine is not available here). No rotation
-// is applied to positions; UI positions are screen pixels.
+// Stand-in for Unity's Transform and RectTransform (the engine is not available here). Nothing
+// rotates; UI positions are screen pixels.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +12,6 @@ namespace UnityEngine
         internal List<Transform> children = new List<Transform>();
         internal Vector3 localPos;
         internal Vector3 scale = Vector3.one;
-        internal Quaternion localRot = Quaternion.identity;
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
@@ -85,25 +84,9 @@ namespace UnityEngine
             return t;
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t.parentTransform)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Vector3 localScale { get { return scale; } set { scale = value; } }
         public Vector3 lossyScale { get { return parentTransform == null ? scale : Vector3.Scale(parentTransform.lossyScale, scale); } }
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
-        public Quaternion rotation { get { return localRot; } set { localRot = value; } }
-        public Vector3 eulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -127,7 +110,6 @@ namespace UnityEngine
         {
             localPos = src.localPos;
             scale = src.scale;
-            localRot = src.localRot;
         }
 
         /// <summary>Swaps a GameObject's Transform for another kind (AddComponent&lt;RectTransform&gt;).</summary>
@@ -156,8 +138,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -179,13 +159,6 @@ namespace UnityEngine
             fourCornersArray[3] = p + new Vector3(r.xMax * s.x, r.yMin * s.y, 0);
         }
 
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
-
-        public enum Axis { Horizontal, Vertical }
-
         internal override void CopyFrom(Transform src)
         {
             base.CopyFrom(src);
@@ -193,8 +166,6 @@ namespace UnityEngine
             {
                 sizeDelta = r.sizeDelta;
                 pivot = r.pivot;
-                anchorMin = r.anchorMin;
-                anchorMax = r.anchorMax;
             }
         }
     }
