@@ -287,7 +287,10 @@ public static class Host
         return value == null ? "null" : value is UnityEngine.Object o && !o ? "null" : value.ToString();
     }
 
-    /// <summary>Prints the objects below path (every scene root when none) with what they show.</summary>
+    /// <summary>
+    /// Prints the objects below path (every scene root when none) with what they show, and where
+    /// the object at path stands.
+    /// </summary>
     public static string Show(string path)
     {
         var sb = new StringBuilder();
@@ -321,6 +324,10 @@ public static class Host
         if (!go.activeSelf)
         {
             sb.Append(" (inactive)");
+        }
+        if (depth == 0 && t is RectTransform rt)
+        {
+            sb.Append(" at=").Append(rt.anchoredPosition);
         }
         foreach (var c in go.GetComponents<Component>())
         {
