@@ -11,18 +11,7 @@ public class ChallengeAndWorldTests : Scene
 {
     const string P = "Store/Panels/ChallengesPanel/Challenge", Coins = "Game/HUD/Coins";
 
-    ProfileManager Pm => Find<MetaGameManager>("Game").ProfileManager;
-
-    static string Text(string path) => Find<TextMeshProUGUI>(path).text;
-
     static bool On(string path) => Host.Find(path).activeInHierarchy;
-
-    void Open()
-    {
-        Pm.FTUECompleted = true;
-        Run("send Store StoreController.FadeUIIn");
-        Run("run 2");
-    }
 
     [Fact]
     public void CollectFliesTheCoinsInThenCloses()
@@ -31,7 +20,7 @@ public class ChallengeAndWorldTests : Scene
         Run("send Game MetaGameManager.UIManager.ShowCollectDialogue T D 0 100 2 false");
         Assert.Equal("$100", Text("Game/Collect/Panel/Amount"));
         Run("click Game/Collect/Panel/Collect");
-        Assert.Equal(100, Pm.GetCurrency(CurrencyId.Coins));
+        Assert.Equal(100, Profile.GetCurrency(CurrencyId.Coins));
         Run("run 0.3");
         Assert.Equal("$0", Text(Coins));
         Assert.True(On("Game/Collect/Panel"));
@@ -41,7 +30,7 @@ public class ChallengeAndWorldTests : Scene
         Run("send Game MetaGameManager.UIManager.ShowCollectDialogue T D 100 100 2 false");
         Run("click Game/Collect/Panel/CollectDouble");
         Run("run 3");
-        Assert.Equal(300, Pm.GetCurrency(CurrencyId.Coins));
+        Assert.Equal(300, Profile.GetCurrency(CurrencyId.Coins));
         Assert.False(On("Game/Collect/Panel"));
         Run("send Game MetaGameManager.UIManager.CollectMidGameCoins 300 50");
         Run("run 2");
@@ -52,10 +41,10 @@ public class ChallengeAndWorldTests : Scene
     public void ChallengeToastsIsClaimedAndReturnsAfterCooldown()
     {
         Load("game");
-        Open();
-        var d = Pm.GetPlayerChallenges().playerData;
+        OpenStore();
+        var d = Profile.GetPlayerChallenges().playerData;
         const string badge = "Store/TabsBar/Tabs/ChallengesTab/prefab_badge_notification(Clone)";
-        Pm.AddCurrency(CurrencyId.Coins, 600);
+        Profile.AddCurrency(CurrencyId.Coins, 600);
         Run("run 1");
         Assert.Equal("1", Text(badge + "/Count"));
         Assert.Equal("Earn $500", Text("Store/Toaster/Description"));
@@ -64,11 +53,11 @@ public class ChallengeAndWorldTests : Scene
         Assert.True(Find<Toggle>("Store/TabsBar/Tabs/ChallengesTab").isOn);
         Assert.Equal("Completed!", Text(P + "0/Progress/Count"));
         Run("click " + P + "0/Reward/Claim");
-        Pm.PurchaseUpgrade(UpgradeId.Strength, true);
+        Profile.PurchaseUpgrade(UpgradeId.Strength, true);
         Run("run 2");
         Assert.Equal("1/3", Text(P + "1/Progress/Count"));
         Assert.Equal("$800", Text(Coins));
-        Assert.Equal(800, Pm.GetCurrency(CurrencyId.Coins));
+        Assert.Equal(800, Profile.GetCurrency(CurrencyId.Coins));
         Assert.False(On(badge));
         Assert.True(On(P + "0/CoolDown"));
         Assert.StartsWith("03:59:", Text(P + "0/CoolDown/Timer"));
@@ -84,11 +73,11 @@ public class ChallengeAndWorldTests : Scene
     public void ProgressAfterFtueResetSwapsAndClaimsWaitTwoSeconds()
     {
         Load("game");
-        var c = Pm.GetPlayerChallenges();
+        var c = Profile.GetPlayerChallenges();
         var d = c.playerData;
-        Pm.ReportChallengeProgress("Kicks", 5);
+        Profile.ReportChallengeProgress("Kicks", 5);
         Assert.Equal(0, d[2].progress);
-        Open();
+        OpenStore();
         Run("click Store/TabsBar/Tabs/ChallengesTab");
         Run("click " + P + "1/Reset");
         Run("run 1");
@@ -96,22 +85,22 @@ public class ChallengeAndWorldTests : Scene
         Assert.False(c.ResetChallengeAvailable());
         Assert.Contains("ShowReset=False", Show(P + "0"));
         Assert.NotEqual("Upgrade Strength 3 times", Text(P + "1/Description"));
-        Pm.ReportEndGame(new EndGameReport { distance = 900 });
-        Pm.ReportChallengeProgress("Kicks", 8);
+        Profile.ReportEndGame(new EndGameReport { distance = 900 });
+        Profile.ReportChallengeProgress("Kicks", 8);
         Assert.Equal(9, d[2].progress);
         Assert.Equal(St.InProgress, d[2].status);
-        Pm.ReportEndGame(new EndGameReport());
-        Pm.AddCurrency(CurrencyId.Coins, 500);
+        Profile.ReportEndGame(new EndGameReport());
+        Profile.AddCurrency(CurrencyId.Coins, 500);
         Assert.Equal(St.Completed, d[2].status);
         Assert.Equal(St.Completed, d[0].status);
         Run("run 1");
         Run("click " + P + "0/Reward/Claim");
         Run("click " + P + "2/Reward/Claim");
-        Assert.Equal(700, Pm.GetCurrency(CurrencyId.Coins));
+        Assert.Equal(700, Profile.GetCurrency(CurrencyId.Coins));
         Assert.Equal(St.Completed, d[2].status);
         Run("run 2");
         Run("click " + P + "2/Reward/Claim");
-        Assert.Equal(850, Pm.GetCurrency(CurrencyId.Coins));
+        Assert.Equal(850, Profile.GetCurrency(CurrencyId.Coins));
         Assert.Equal(St.CoolDown, d[2].status);
     }
 
@@ -119,9 +108,9 @@ public class ChallengeAndWorldTests : Scene
     public void ToasterClosesOnATapOnlyAfterFourSeconds()
     {
         Load("game");
-        Open();
+        OpenStore();
         var timer = Find<ChallengesTimer>("Store");
-        Pm.AddCurrency(CurrencyId.Coins, 500);
+        Profile.AddCurrency(CurrencyId.Coins, 500);
         Run("run 1");
         Run("tap 540 300");
         Assert.Equal(ChallengesTimer.ToasterStatus.showing, timer.toasterStatus);
@@ -134,7 +123,7 @@ public class ChallengeAndWorldTests : Scene
     public void DebugPanelsDriveAChallengeAndTheHitText()
     {
         Load("game");
-        Open();
+        OpenStore();
         const string dbg = P + "2/prefab_challenge_debug(Clone)/";
         Run("click Store/TabsBar/Tabs/ChallengesTab");
         Run("click " + P + "2/Progress");
@@ -146,8 +135,8 @@ public class ChallengeAndWorldTests : Scene
         Run("run 1");
         Assert.Equal("3", Text(dbg + "Id"));
         Assert.Equal("Kick the ball a total of 2000m", Text(P + "2/Description"));
-        Pm.ReportEndGame(new EndGameReport { distance = 2000 });
-        Assert.Equal(St.Completed, Pm.GetPlayerChallenges().playerData[2].status);
+        Profile.ReportEndGame(new EndGameReport { distance = 2000 });
+        Assert.Equal(St.Completed, Profile.GetPlayerChallenges().playerData[2].status);
 
         Run("click Game/DebugFeedback/NextString");
         Run("click Game/DebugFeedback/Play");

@@ -11,8 +11,6 @@ public class GameHudTests : Scene
 
     static MetaGameManager Game => Find<MetaGameManager>("Game");
 
-    static string Text(string path) => Find<TextMeshProUGUI>(path).text;
-
     static bool Active(string path) => Host.Find(path).activeSelf;
 
     static float X(string path) => ((RectTransform)Host.Find(path).transform).anchoredPosition.x;
@@ -54,7 +52,7 @@ public class GameHudTests : Scene
         Run("send Game MetaGameManager.ReportDistance 900");
         Assert.Equal("2", Text("Game/HUD/Level"));
         Assert.Equal("1600", Text(Bar + "Best/Text"));
-        Game.ProfileManager.FTUECompleted = true;
+        Profile.FTUECompleted = true;
 
         Load("game");
         Assert.Equal("$50", Text("Game/HUD/Coins"));
@@ -121,8 +119,8 @@ public class GameHudTests : Scene
         Assert.Equal("+5% strength", Text("Game/LevelUp/Strength"));
         Assert.Equal("+10% coins", Text("Game/LevelUp/Currency"));
 
-        Assert.True(Game.ProfileManager.GetIsBallUnlocked("ball_1"));
-        Assert.False(Game.ProfileManager.GetIsBallUnlocked("ball_2"));
+        Assert.True(Profile.GetIsBallUnlocked("ball_1"));
+        Assert.False(Profile.GetIsBallUnlocked("ball_2"));
         Assert.Equal("1", Text("Store/TabsBar/Tabs/BallsTab/prefab_badge_notification(Clone)/Count"));
         Assert.Equal("level_2", Find<Image>("Game/HUD/LevelIcon").sprite.name);
         Assert.Equal("Level 2", Text("Game/HUD/LevelInfo/Level"));

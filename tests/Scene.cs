@@ -31,6 +31,18 @@ public abstract class Scene : IDisposable
 
     protected static T Find<T>(string path) where T : Component { return Host.Find(path).GetComponent<T>(); }
 
+    protected static string Text(string path) { return Find<TMPro.TextMeshProUGUI>(path).text; }
+
+    protected static MetaGame.ProfileManager Profile { get { return Find<MetaGame.MetaGameManager>("Game").ProfileManager; } }
+
+    /// <summary>Completes the first-time flow, so the store fades in and takes input.</summary>
+    protected void OpenStore()
+    {
+        Profile.FTUECompleted = true;
+        Run("send Store StoreController.FadeUIIn");
+        Run("run 1");
+    }
+
     public void Dispose()
     {
         Application.logMessageReceived -= OnLog;

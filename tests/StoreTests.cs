@@ -10,15 +10,11 @@ public class StoreTests : Scene
 {
     const string Tabs = "Store/TabsBar/Tabs/", Strips = "Store/Panels/StripsPanel/", Wall = "prefab_customisation(Clone)/";
 
-    ProfileManager PM => Find<MetaGameManager>("Game").ProfileManager;
-
     void Open(long coins = 0)
     {
         Load("game");
-        PM.FTUECompleted = true;
-        PM.AddCurrency(CurrencyId.Coins, coins);
-        Run("send Store StoreController.FadeUIIn");
-        Run("run 1");
+        Profile.AddCurrency(CurrencyId.Coins, coins);
+        OpenStore();
     }
 
     void Tab(string tab)
@@ -47,7 +43,7 @@ public class StoreTests : Scene
         Run("send Store StoreController.FadeUIIn");
         Run("run 1");
         Assert.StartsWith("refused", Run("click " + Tabs + "StripsTab"));
-        PM.FTUECompleted = true;
+        Profile.FTUECompleted = true;
         Run("send Store StoreController.FadeUIIn");
         Run("run 1");
         Assert.Equal(1f, Find<CanvasGroup>("Store").alpha);
@@ -95,10 +91,10 @@ public class StoreTests : Scene
         Load("game");
         foreach (var id in new[] { "strip_red", "strip_blue", "default" })
         {
-            PM.SelectStrip(id, false);
+            Profile.SelectStrip(id, false);
         }
-        PM.SelectBall("ball_2", false);
-        PM.SelectBall("default", false);
+        Profile.SelectBall("ball_2", false);
+        Profile.SelectBall("default", false);
         Open();
         Tab("Strips");
         Assert.Equal(6, Cells("Strips").Split(',').Length);
@@ -108,20 +104,20 @@ public class StoreTests : Scene
         Assert.Equal("Level 3", Find<TextMeshProUGUI>(Cell("Strips", 3) + "/Name").text);
         Assert.StartsWith("refused", Run("click " + Cell("Strips", 4)));
         Assert.Equal("", Run("click " + Cell("Strips", 3)));
-        Assert.True(PM.GetIsStripSelected("strip_red"));
+        Assert.True(Profile.GetIsStripSelected("strip_red"));
         Assert.Equal("strip_red", WallTexture("Player/Body"));
         Assert.False(Find<Toggle>(Cell("Strips", 2) + "/Preview").isOn);
         Run("click " + Cell("Strips", 0));
-        Assert.True(PM.GetIsStripSelected("random"));
+        Assert.True(Profile.GetIsStripSelected("random"));
 
         Tab("Balls");
         Assert.Equal("random,default,ball_1,ball_2,ball_3,ball_4", Cells("Balls"));
         Assert.StartsWith("refused", Run("click " + Cell("Balls", 2)));
         Assert.Equal("", Run("click " + Cell("Balls", 3)));
-        Assert.True(PM.GetIsBallSelected("ball_2"));
+        Assert.True(Profile.GetIsBallSelected("ball_2"));
         Assert.Equal("ball_2", WallTexture("Ball"));
         Run("click " + Cell("Balls", 0));
-        Assert.True(PM.GetIsBallSelected("random"));
+        Assert.True(Profile.GetIsBallSelected("random"));
     }
 
     [Fact]
@@ -133,23 +129,23 @@ public class StoreTests : Scene
         Tab("Strips");
         Assert.Equal("Unlock $500", Find<TextMeshProUGUI>(Strips + "Unlock/Label").text);
         Assert.Equal("", Run("click " + Strips + "Unlock"));
-        Assert.Equal(500, PM.GetCurrency(CurrencyId.Coins));
+        Assert.Equal(500, Profile.GetCurrency(CurrencyId.Coins));
         Assert.Equal("off", Badge("Strips"));
         Run("run 0.3");
         Assert.True(Host.Find("Store/InputBlocker").activeSelf);
         Assert.Equal("", Run("click Store/InputBlocker/Blocker"));
         Run("run 0.6");
         Assert.False(Host.Find("Store/InputBlocker").activeSelf);
-        var won = new[] { "strip_red", "strip_blue", "strip_stripes", "strip_gold" }.Single(PM.GetIsStripUnlocked);
-        Assert.True(PM.GetIsStripSelected(won));
+        var won = new[] { "strip_red", "strip_blue", "strip_stripes", "strip_gold" }.Single(Profile.GetIsStripUnlocked);
+        Assert.True(Profile.GetIsStripSelected(won));
         Assert.Equal(won, WallTexture("Player/Body"));
         Assert.Equal("Unlock $600", Find<TextMeshProUGUI>(Strips + "Unlock/Label").text);
         Assert.StartsWith("refused", Run("click " + Strips + "Unlock"));
-        PM.AddCurrency(CurrencyId.Coins, 100);
+        Profile.AddCurrency(CurrencyId.Coins, 100);
         Tab("Balls");
         Tab("Strips");
         Run("click " + Strips + "Unlock");
-        Assert.Equal(0, PM.GetCurrency(CurrencyId.Coins));
+        Assert.Equal(0, Profile.GetCurrency(CurrencyId.Coins));
     }
 
     [Fact]
@@ -161,9 +157,9 @@ public class StoreTests : Scene
         Assert.Equal(0f, Find<CanvasGroup>("Store/MainPanel").alpha);
         Run("type ABCDEFGHIJKL");
         Assert.Equal("ABCDEFGHIJ", Find<TextMeshPro>(Wall + "Player/Name").text);
-        Assert.Equal("PLAYER", PM.PlayerName);
+        Assert.Equal("PLAYER", Profile.PlayerName);
         Run("done");
-        Assert.Equal("ABCDEFGHIJ", PM.PlayerName);
+        Assert.Equal("ABCDEFGHIJ", Profile.PlayerName);
         Assert.Equal(1f, Find<CanvasGroup>("Store/MainPanel").alpha);
 
         Run("click " + Strips + "ChangeNumber");
@@ -171,7 +167,7 @@ public class StoreTests : Scene
         Assert.Equal("78", Find<TextMeshPro>(Wall + "Player/Number").text);
         Run("cancel");
         Assert.Equal("10", Find<TextMeshPro>(Wall + "Player/Number").text);
-        Assert.Equal("10", PM.PlayerNumber);
+        Assert.Equal("10", Profile.PlayerNumber);
         Assert.False(Host.Find("Store/InputBlocker").activeSelf);
     }
 
@@ -203,7 +199,7 @@ public class StoreTests : Scene
         Load("game");
         Run("send Game MetaGameManager.ReportDistance 500");
         Run("send Game MetaGameManager.ReportDistance 1000");
-        PM.AddCurrency(CurrencyId.Coins, 100000);
+        Profile.AddCurrency(CurrencyId.Coins, 100000);
         Assert.Equal("2", Badge("Balls"));
         Assert.Equal("off", Badge("Strips"));
         Open();

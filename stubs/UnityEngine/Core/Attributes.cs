@@ -22,32 +22,17 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
+    /// <summary>The files only name the namespace.</summary>
     public static class SceneManager
     {
-        public static Scene GetActiveScene() { return new Scene { name = "Main" }; }
     }
 }
 
 namespace UnityEngine.Assertions
 {
+    /// <summary>The files only name the namespace.</summary>
     public static class Assert
     {
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition)
-            {
-                Debug.LogError("Assertion failed" + (message == null ? string.Empty : ": " + message));
-            }
-        }
-
-        public static void IsFalse(bool condition, string message = null) { IsTrue(!condition, message); }
-        public static void IsNotNull(object value, string message = null) { IsTrue(value != null && !(value is Object o && !o), message); }
-        public static void AreEqual<T>(T expected, T actual, string message = null) { IsTrue(Equals(expected, actual), message); }
     }
 }
 

@@ -223,9 +223,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void Deactivate(GameObject go)
+        /// <summary>OnDisable below go; top is the object just switched off itself.</summary>
+        internal static void Deactivate(GameObject go, bool top = false)
         {
-            if (!go.activeSelf)
+            if (!top && !go.activeSelf)
             {
                 return;
             }
@@ -475,7 +476,10 @@ namespace UnityEngine
                     b.enableSent = false;
                     Call(b, "OnDisable", null);
                 }
-                Call(c, "OnDestroy", null);
+                if (!(c is Behaviour awake) || awake.awoken)
+                {
+                    Call(c, "OnDestroy", null);
+                }
                 c.go.components.Remove(c);
                 c.destroyed = true;
                 routines.RemoveAll(r => r.owner == c);
@@ -557,15 +561,12 @@ namespace UnityEngine
                 n.go = dst;
                 if (c is Behaviour b)
                 {
-                    typeof(Behaviour).GetField("isEnabled", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(n, b.enabled);
+                    ((Behaviour)n).isEnabled = b.enabled;
                 }
                 dst.components.Add(n);
                 map[c] = n;
             }
-            if (!src.activeSelf)
-            {
-                typeof(GameObject).GetField("active", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dst, false);
-            }
+            dst.active = src.activeSelf;
             foreach (var child in src.transform.children)
             {
                 var d = Shell(child.gameObject, map);

@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.Events (UnityEvent and UnityAction).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -20,8 +19,8 @@ namespace UnityEngine.Events
         List<PersistentCall> persistent = new List<PersistentCall>();
 
         /// <summary>
-        /// A call wired in the scene (the Inspector's list): target's method by name, with fixed
-        /// arguments, or with the event's own argument when none are given. Instantiate points the
+        /// A call wired in the scene (the Inspector's list): target's method by name, with a fixed
+        /// argument, or with the event's own argument when none is given. Instantiate points the
         /// target at the copy.
         /// </summary>
         public void AddPersistentListener(Object target, string method, params object[] args)
@@ -33,43 +32,10 @@ namespace UnityEngine.Events
         {
             foreach (var call in persistent.ToArray())
             {
-                if (!call.target)
-                {
-                    continue;
-                }
-                var args = call.args.Length == 0 && hasDynamicArg ? new[] { dynamicArg } : call.args;
-                MethodInfo m = null;
-                for (var t = call.target.GetType(); t != null && m == null; t = t.BaseType)
-                {
-                    foreach (var candidate in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if (candidate.Name == call.method && candidate.GetParameters().Length == args.Length)
-                        {
-                            m = candidate;
-                            break;
-                        }
-                    }
-                    if (m == null && args.Length == 1)
-                    {
-                        m = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly), c => c.Name == call.method && c.GetParameters().Length == 0);
-                        if (m != null)
-                        {
-                            args = new object[0];
-                        }
-                    }
-                }
-                if (m == null)
+                var arg = call.args.Length == 1 ? call.args[0] : hasDynamicArg ? dynamicArg : null;
+                if (call.target && !Engine.Call(call.target, call.method, arg))
                 {
                     Debug.LogError("Persistent call " + call.target.GetType().Name + "." + call.method + " not found");
-                    continue;
-                }
-                try
-                {
-                    m.Invoke(call.target, args);
-                }
-                catch (TargetInvocationException e)
-                {
-                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
                 }
             }
         }
@@ -96,7 +62,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { calls.Add(call); }
         public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
 
         public void Invoke()
         {
@@ -114,7 +79,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
 
         public void Invoke(T0 arg0)
         {

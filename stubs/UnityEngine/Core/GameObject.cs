@@ -8,9 +8,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool isPrefabAsset;
-        bool active = true;
-
-        public GameObject() : this("New Game Object") { }
+        internal bool active = true;
 
         public GameObject(string name) : this(name, true, typeof(Transform)) { }
 
@@ -51,14 +49,13 @@ namespace UnityEngine
             }
             bool was = Engine.IsLive(this) && activeInHierarchy;
             active = value;
-            bool now = Engine.IsLive(this) && activeInHierarchy;
-            if (!was && now)
+            if (!was && Engine.IsLive(this) && activeInHierarchy)
             {
                 Engine.Activate(this);
             }
-            else if (was && !now)
+            else if (was && !value)
             {
-                Engine.Deactivate(this);
+                Engine.Deactivate(this, true);
             }
         }
 
@@ -154,10 +151,6 @@ namespace UnityEngine
                 Collect(child.gameObject, includeInactive, list);
             }
         }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {

@@ -85,9 +85,7 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly string content;
-        public TextAsset() : this(string.Empty) { }
         public TextAsset(string text) { content = text; }
         public string text { get { return content; } }
-        public override string ToString() { return content; }
     }
 }

@@ -10,14 +10,12 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             smoothDeltaTime = frameCount == 0 ? deltaTime : smoothDeltaTime * 0.8f + deltaTime * 0.2f;
             time += deltaTime;
@@ -26,7 +24,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledDeltaTime = smoothDeltaTime = 0f;
+            time = deltaTime = smoothDeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;
         }
@@ -160,8 +158,6 @@ namespace UnityEngine
         internal static void Clear() { registered.Clear(); }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static Object Load(string path, Type type)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public int GetSiblingIndex() { return parentTransform == null ? Engine.roots.IndexOf(go) : parentTransform.children.IndexOf(this); }
 

@@ -85,7 +85,7 @@ namespace UnityEngine
             while (current == state && nextEvent < state.events.Length && state.events[nextEvent].time <= time)
             {
                 string message = state.events[nextEvent++].message;
-                gameObject.SendMessage(message, SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage(message, null, SendMessageOptions.DontRequireReceiver);
             }
             if (current == state && time >= state.length)
                 current = null;
