@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DallaVo.Ui.UiAdjust;
 using DFTools;
 using DFTools.Data;
@@ -28,14 +29,14 @@ public static class GameScene
         camera.AddComponent<EnableCameraDepthInForward>();
         camera.transform.position = new Vector3(0, 1, -10);
         new GameObject("Facebook").AddComponent<FacebookBehaviour>();
-        BuildMiniGame();
+        var environment = BuildMiniGame();
         BuildPrefabs();
 
         var game = S.Add<Canvas>(null, "Game", 540, 960, 1080, 1920).gameObject;
         game.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080, 1920);
         var manager = game.AddComponent<MetaGameManager>();
         var store = S.Add<Canvas>(null, "Store", 540, 960, 1080, 1920).gameObject.AddComponent<StoreController>();
-        manager.Set("uiConnections", BuildHud(game.transform))
+        manager.Set("uiConnections", BuildHud(game.transform, environment))
             .Set("storeController", store)
             .Set("debugFeedbackTexts", BuildDebugFeedback(game.transform))
             .Set("allFeaturesEnabled", true);
@@ -49,12 +50,12 @@ public static class GameScene
         });
     }
 
-    static void BuildMiniGame()
+    static EnviromentController BuildMiniGame()
     {
         var mini = new GameObject("MiniGame");
         var level = new[] { Sprite("level_1"), Sprite("level_2"), Sprite("level_3") };
-        mini.AddComponent<EnviromentController>().Set("levelSprites", level)
-            .Set("levelUpTexts", new[] { "loc_level_up_title_2", "loc_level_up_title_3", "loc_level_up_title_4", "loc_level_up_title_5" });
+        var environment = mini.AddComponent<EnviromentController>().Set("levelSprites", level)
+            .Set("levelUpTexts", Enumerable.Range(2, 9).Select(level => "loc_level_up_title_" + level).ToArray());
         mini.AddComponent<LaunchBallController>();
         mini.AddComponent<SetBallTrail>();
         var score = mini.AddComponent<ScoreWorldSpaceController>();
@@ -70,6 +71,7 @@ public static class GameScene
         var ball = new GameObject("Ball");
         ball.transform.SetParent(mini.transform, false);
         ball.transform.position = new Vector3(0, 0, 5);
+        return environment;
     }
 
     static void BuildPrefabs()
@@ -123,7 +125,7 @@ public static class GameScene
         }
     }
 
-    static UIConnections BuildHud(Transform game)
+    static UIConnections BuildHud(Transform game, EnviromentController environment)
     {
         var c = new UIConnections();
         var hud = S.Node(game, "HUD", 0, 0, 1080, 1920).transform;
@@ -157,10 +159,10 @@ public static class GameScene
         c.iapToggle = Slide(hud, "Iap", 450, 450, new Vector2(-300, 0));
 
         S.Add<RectTransform>(game, "BallMarker", 0, 0, 60, 60).gameObject.AddComponent<AnchorToWorldTransform>()
-            .Set("worldTransform", GameObject.Find("MiniGame/Ball").transform);
+            .Set("worldTransform", environment.transform.Find("Ball"));
 
         c.collectDialogue = BuildCollectDialogue(game, coins);
-        c.levelUpController = BuildLevelUp(game);
+        c.levelUpController = BuildLevelUp(game, environment);
         c.confetti = S.Node(game, "Confetti", 0, 500, 1080, 600);
         c.confetti.SetActive(false);
         return c;
@@ -215,7 +217,7 @@ public static class GameScene
             .Set("coinCollector", collector);
     }
 
-    static PlayerLevelUpController BuildLevelUp(Transform game)
+    static PlayerLevelUpController BuildLevelUp(Transform game, EnviromentController environment)
     {
         var levelUp = S.Node(game, "LevelUp", 0, 0, 1080, 1920).AddComponent<PlayerLevelUpController>();
         var group = levelUp.gameObject.AddComponent<CanvasGroup>();
@@ -229,7 +231,7 @@ public static class GameScene
             .Set("levelText", S.Add<TextMeshProUGUI>(levelUp.transform, "Level", 0, 300, 300, 150))
             .Set("strengthText", S.Add<TextMeshProUGUI>(levelUp.transform, "Strength", 0, 100, 800, 80))
             .Set("currencyText", S.Add<TextMeshProUGUI>(levelUp.transform, "Currency", 0, 0, 800, 80))
-            .Set("enviromentController", GameObject.Find("MiniGame").GetComponent<EnviromentController>())
+            .Set("enviromentController", environment)
             .Set("delayNumbersIncrement", 0.5f).Set("incrementTime", 1f).Set("canvasGroup", group);
     }
 

@@ -162,8 +162,7 @@ public static class Host
         {
             return "refused: " + path + " is inactive";
         }
-        bool blocked = go.GetComponentsInParentAll<CanvasGroup>().Any(g => !g.interactable || !g.blocksRaycasts);
-        if (!selectable.interactable || blocked)
+        if (!selectable.IsInteractable())
         {
             return "refused: " + path + " is not interactable";
         }
@@ -176,17 +175,6 @@ public static class Host
             button.onClick.Invoke();
         }
         return string.Empty;
-    }
-
-    static IEnumerable<T> GetComponentsInParentAll<T>(this GameObject go)
-    {
-        for (var t = go.transform; t != null; t = t.parent)
-        {
-            foreach (var c in t.GetComponents<T>())
-            {
-                yield return c;
-            }
-        }
     }
 
     static string Keyboard(string command, string text)

@@ -108,10 +108,10 @@ public static class SdkScene
         sdkButton.SetContent(content);
     }
 
-    /// <summary>Reports a purchase's outcome to an SDK button's callbacks.</summary>
+    /// <summary>Reports the outcome of the next purchase to an SDK button's callbacks, once.</summary>
     class PurchaseProbe : IPurchaseDelegate
     {
-        readonly System.Action success, fail;
+        System.Action success, fail;
 
         public PurchaseProbe(System.Action success, System.Action fail)
         {
@@ -121,7 +121,13 @@ public static class SdkScene
 
         public void OnInitializeSuccess() { }
         public void OnInitializeFailure(UnityEngine.Purchasing.InitializationFailureReason reason) { }
-        public void OnPurchaseComplete(string productId) { success(); }
-        public void OnPurchaseFailure(string productId, UnityEngine.Purchasing.PurchaseFailureReason reason) { fail(); }
+        public void OnPurchaseComplete(string productId) { Report(success); }
+        public void OnPurchaseFailure(string productId, UnityEngine.Purchasing.PurchaseFailureReason reason) { Report(fail); }
+
+        void Report(System.Action outcome)
+        {
+            success = fail = null;
+            outcome?.Invoke();
+        }
     }
 }

@@ -87,7 +87,7 @@ public class GameHudTests : Scene
         Run("send Game MetaGameManager.UIManager.UpdateCurrentDistanceUI 250 500");
         Assert.Equal(0.512f, Find<Slider>(Bar).value, 3);
         Assert.Equal("250", Text(Bar + "Current/Text"));
-        Assert.Equal(409.6f, X(Bar + "Current"), 1);
+        Assert.Equal(9.6f, X(Bar + "Current"), 1);
         Run("send Game MetaGameManager.ReportDistance 250");
         Assert.True(Active(Bar + "Best"));
         Assert.Equal("250", Text(Bar + "Best/Text"));

@@ -4,8 +4,7 @@ using TMPro;
 namespace MetaGame
 {
     /// <summary>
-    /// A distance marker on the level bar. It is anchored at the left edge of its parent, which
-    /// spans the bar.
+    /// A distance marker on the level bar. Its parent spans the bar.
     /// </summary>
     public class DistancePanel : MonoBehaviour
     {
@@ -18,8 +17,8 @@ namespace MetaGame
         public void SetPosition(float t)
         {
             RectTransform rectTransform = transform as RectTransform;
-            float width = (transform.parent as RectTransform).rect.width;
-            rectTransform.anchoredPosition = new Vector2(t * width, rectTransform.anchoredPosition.y);
+            Rect bar = (transform.parent as RectTransform).rect;
+            rectTransform.anchoredPosition = new Vector2(bar.xMin + t * bar.width, rectTransform.anchoredPosition.y);
         }
 
         public void SetText(int distance)
