@@ -59,8 +59,8 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             if (current == null)
-                return new AnimatorStateInfo("Idle", 0f, 0f);
-            return new AnimatorStateInfo(current.name, current.length, time / current.length);
+                return new AnimatorStateInfo(0f, 0f);
+            return new AnimatorStateInfo(current.length, time / current.length);
         }
 
         private void Update()
@@ -100,11 +100,8 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        private readonly string name;
-
-        internal AnimatorStateInfo(string name, float length, float normalizedTime)
+        internal AnimatorStateInfo(float length, float normalizedTime)
         {
-            this.name = name;
             this.length = length;
             this.normalizedTime = normalizedTime;
         }
@@ -112,10 +109,5 @@ namespace UnityEngine
         public float length { get; }
 
         public float normalizedTime { get; }
-
-        public bool IsName(string name)
-        {
-            return this.name == name;
-        }
     }
 }
