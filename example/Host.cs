@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The command language: run, click, tap, key, type, done, cancel, send and show (see README).
+/// The command language: run, click, tap, key, type, done, cancel, pause, resume, send and show (see README).
 /// </summary>
 public static class Host
 {
@@ -74,6 +74,10 @@ public static class Host
             case "done":
             case "cancel":
                 return Keyboard(parts[0], line.Length > 5 ? line.Substring(5) : string.Empty);
+            case "pause":
+            case "resume":
+                Engine.Pause(parts[0] == "pause");
+                return string.Empty;
             case "send":
                 return Send(arg, parts[2], parts.Skip(3).ToArray());
             case "show":
