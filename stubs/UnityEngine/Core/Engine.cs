@@ -70,7 +70,7 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Runs one frame: Start, Update, invokes, coroutines, LateUpdate, end of frame.</summary>
+        /// <summary>Runs one frame: Start, Update, invokes, coroutines, end of frame.</summary>
         public static void Step(float deltaTime)
         {
             Time.Advance(deltaTime);
@@ -102,13 +102,6 @@ namespace UnityEngine
                 }
             }
             Resume(false);
-            foreach (var b in all)
-            {
-                if (b.started && !b.destroyed && b.isActiveAndEnabled)
-                {
-                    Call(b, "LateUpdate", null);
-                }
-            }
             Resume(true);
         }
 
@@ -301,10 +294,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (Run(m, target, null) is IEnumerator routine && target is MonoBehaviour owner)
-            {
-                StartCoroutine(owner, routine);
-            }
+            Run(m, target, null);
             return true;
         }
 
