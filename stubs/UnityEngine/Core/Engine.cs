@@ -95,9 +95,9 @@ namespace UnityEngine
                 if (p.time <= Time.time && invokes.Contains(p))
                 {
                     invokes.Remove(p);
-                    if (p.owner)
+                    if (p.owner && !Call(p.owner, p.method, null))
                     {
-                        Invoke(p.owner, p.method);
+                        Debug.LogError("Trying to Invoke method: " + p.owner.GetType().Name + "." + p.method + " couldn't be called.");
                     }
                 }
             }
@@ -296,17 +296,6 @@ namespace UnityEngine
             }
             Run(m, target, null);
             return true;
-        }
-
-        internal static object Invoke(object target, string name)
-        {
-            var m = Find(target.GetType(), name, false);
-            if (m == null)
-            {
-                Debug.LogError("Trying to Invoke method: " + target.GetType().Name + "." + name + " couldn't be called.");
-                return null;
-            }
-            return Run(m, target, null);
         }
 
         static object Run(MethodInfo m, object target, object[] args)
