@@ -224,7 +224,9 @@ public static class GameScene
         var anim = levelUp.gameObject.AddComponent<Animation>();
         anim.AddClip("animation_player_level_up_show", 0.5f, t => group.alpha = t);
         anim.AddClip("animation_player_level_up_hide", 0.5f, t => group.alpha = 1 - t);
-        levelUp.gameObject.AddComponent<AudioSource>().clip = S.Clip("level_up", 2f);
+        var sound = levelUp.gameObject.AddComponent<AudioSource>();
+        sound.playOnAwake = false;
+        sound.clip = S.Clip("level_up", 2f);
         Button(levelUp.transform, "Close", 0, -600, "loc_continue").onClick.AddPersistentListener(game.GetComponent<MetaGameManager>(), "HideLevelUp");
         return levelUp.Set("anim", anim)
             .Set("titleText", S.Add<TextMeshProUGUI>(levelUp.transform, "Title", 0, 500, 900, 100))
@@ -426,6 +428,7 @@ public static class GameScene
     static Toggle Switch(Transform parent, string name, float y)
     {
         var toggle = S.Add<Image>(parent, name, 0, y, 300, 100).gameObject.AddComponent<Toggle>();
+        toggle.isOn = true;
         S.Add<Image>(toggle.transform, "Off", 0, 0, 100, 100);
         S.Add<Image>(toggle.transform, "On", 0, 0, 100, 100);
         S.Add<TextMeshProUGUI>(toggle.transform, "Label", -250, 0, 200, 100).text = "loc_setting_" + name.ToLower();

@@ -370,6 +370,19 @@ public static class Host
         {
             sb.Append(" interactable=False");
         }
+        if (c is LayoutGroup layout)
+        {
+            var p = layout.padding;
+            sb.Append(" padding=(").Append(p.left).Append(", ").Append(p.right).Append(", ").Append(p.top).Append(", ").Append(p.bottom).Append(')');
+        }
+        if (c is GridLayoutGroup grid)
+        {
+            sb.Append(" cellSize=").Append(grid.cellSize).Append(" spacing=").Append(grid.spacing);
+        }
+        if (c is HorizontalLayoutGroup horizontal)
+        {
+            sb.Append(" spacing=").Append(horizontal.spacing.ToString(CultureInfo.InvariantCulture));
+        }
         if (c is CanvasGroup group)
         {
             sb.Append(" alpha=").Append(group.alpha.ToString("0.##", CultureInfo.InvariantCulture));

@@ -11,6 +11,12 @@ public static class Program
             Console.Error.WriteLine("usage: dotnet run --project example -- game|sdk|wheel");
             return 2;
         }
+        var screen = Environment.GetEnvironmentVariable("SCREEN");
+        if (!string.IsNullOrEmpty(screen))
+        {
+            var size = screen.Split('x');
+            UnityEngine.Screen.SetResolution(int.Parse(size[0]), int.Parse(size[1]), true);
+        }
         Host.Load(args[0]);
         string line;
         while ((line = Console.ReadLine()) != null)

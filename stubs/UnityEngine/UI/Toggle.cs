@@ -34,7 +34,7 @@ namespace UnityEngine.UI
         }
 
         /// <summary>
-        /// Setting a new value raises onValueChanged. Turning on inside a group then turns the
+        /// Setting a new value raises onValueChanged. Turning on inside a group first turns the
         /// group's others off; the last toggle on in a group without allowSwitchOff stays on.
         /// </summary>
         public bool isOn
@@ -51,11 +51,11 @@ namespace UnityEngine.UI
                     return;
                 }
                 m_IsOn = value;
-                m_OnValueChanged.Invoke(value);
                 if (value && m_Group != null)
                 {
                     m_Group.NotifyToggleOn(this);
                 }
+                m_OnValueChanged.Invoke(value);
             }
         }
 
