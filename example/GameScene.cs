@@ -227,7 +227,7 @@ public static class GameScene
         var sound = levelUp.gameObject.AddComponent<AudioSource>();
         sound.playOnAwake = false;
         sound.clip = S.Clip("level_up", 2f);
-        Button(levelUp.transform, "Close", 0, -600, "loc_continue").onClick.AddPersistentListener(game.GetComponent<MetaGameManager>(), "HideLevelUp");
+        Button(levelUp.transform, "Close", 0, -600, "loc_continue").onClick.AddPersistentListener(levelUp, "HideUIPanel");
         return levelUp.Set("anim", anim)
             .Set("titleText", S.Add<TextMeshProUGUI>(levelUp.transform, "Title", 0, 500, 900, 100))
             .Set("levelText", S.Add<TextMeshProUGUI>(levelUp.transform, "Level", 0, 300, 300, 150))

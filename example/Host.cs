@@ -262,11 +262,6 @@ public static class Host
             var v = s.Split(',').Select(Float).ToArray();
             return new Vector3(v[0], v[1], v[2]);
         }
-        if (typeof(UnityEngine.Object).IsAssignableFrom(type))
-        {
-            var go = Find(s);
-            return type == typeof(GameObject) ? (object)go : go?.GetComponent(type);
-        }
         return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
     }
 

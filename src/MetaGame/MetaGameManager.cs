@@ -178,11 +178,6 @@ namespace MetaGame
             UIManager.UpdateBestDistanceUI();
         }
 
-        public void HideLevelUp()
-        {
-            uiConnections.levelUpController.HideUIPanel();
-        }
-
         /// <summary>
         /// Debug: shows the hit text for a localisation key.
         /// </summary>

@@ -199,7 +199,7 @@ namespace MetaGame
         /// </summary>
         public void DebugSetNextChallenge(int challengeID)
         {
-            ChallengeDefinition[] table = tuning.Challenges;
+            ChallengeData[] table = tuning.Challenges;
             int index = Array.FindIndex(table, c => c.id == playerData[challengeID].id);
             SetChallenge(challengeID, table[(index + 1) % table.Length]);
             profile.Save();
@@ -208,10 +208,10 @@ namespace MetaGame
         /// <summary>
         /// Table rows unlocked at the player's level and not held by any slot.
         /// </summary>
-        List<ChallengeDefinition> GetAvailableChallenges()
+        List<ChallengeData> GetAvailableChallenges()
         {
-            List<ChallengeDefinition> available = new List<ChallengeDefinition>();
-            foreach (ChallengeDefinition definition in tuning.Challenges)
+            List<ChallengeData> available = new List<ChallengeData>();
+            foreach (ChallengeData definition in tuning.Challenges)
             {
                 if (definition.levelUnlock > profile.currentLevel)
                     continue;
@@ -232,14 +232,14 @@ namespace MetaGame
 
         void SetRandomChallenge(int slot)
         {
-            List<ChallengeDefinition> available = GetAvailableChallenges();
+            List<ChallengeData> available = GetAvailableChallenges();
             SetChallenge(slot, available[UnityEngine.Random.Range(0, available.Count)]);
         }
 
         /// <summary>
         /// Puts a fresh copy of the table row into the slot, in progress from zero.
         /// </summary>
-        void SetChallenge(int slot, ChallengeDefinition definition)
+        void SetChallenge(int slot, ChallengeData definition)
         {
             playerData[slot] = new ChallengeData
             {
@@ -254,7 +254,7 @@ namespace MetaGame
             };
         }
 
-        ChallengeDefinition GetDefinition(int id)
+        ChallengeData GetDefinition(int id)
         {
             return Array.Find(tuning.Challenges, c => c.id == id);
         }

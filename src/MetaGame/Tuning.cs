@@ -18,18 +18,18 @@ namespace MetaGame
         /// </summary>
         internal static Tuning Instance { get; private set; }
 
-        public ChallengeDefinition[] Challenges { get; private set; }
+        public PlayerChallenges.ChallengeData[] Challenges { get; private set; }
 
         public Tuning()
         {
             values = (Dictionary<string, object>)Json.Deserialize(Resources.Load<TextAsset>("tuning").text);
 
             List<object> rows = (List<object>)Json.Deserialize(Resources.Load<TextAsset>("challenges").text);
-            Challenges = new ChallengeDefinition[rows.Count];
+            Challenges = new PlayerChallenges.ChallengeData[rows.Count];
             for (int i = 0; i < rows.Count; i++)
             {
                 Dictionary<string, object> row = (Dictionary<string, object>)rows[i];
-                Challenges[i] = new ChallengeDefinition
+                Challenges[i] = new PlayerChallenges.ChallengeData
                 {
                     id = Convert.ToInt32(row["id"]),
                     name = (string)row["name"],

@@ -156,7 +156,7 @@ public static class DalmevanSauce
     {
         DalmevanLog.Log(TAG, "Purchase delegate registered");
         DalmevanSauceRunner.Instance.PurchaseDelegates.Add(purchaseDelegate);
-        DalmevanSauceRunner.Later(purchaseDelegate.OnInitializeSuccess);
+        DalmevanSauceRunner.Later(() => purchaseDelegate.OnInitializeFailure(InitializationFailureReason.PurchasingUnavailable));
     }
 
     public static void TryToShowAppRater()

@@ -1,4 +1,4 @@
-// Stand-in for the publisher's SDK (ads, analytics, store, GDPR, app rater, cross-promo), which isn't available here.
+// The publisher SDK stand-in's own settings, read from the environment (the real SDK has no such file).
 using System;
 
 namespace Dalmevan.Sauce.Internal

@@ -28,12 +28,6 @@ namespace Firebase.Analytics
             Value = parameterValue;
         }
 
-        public Parameter(string parameterName, double parameterValue)
-        {
-            Name = parameterName;
-            Value = parameterValue;
-        }
-
         public Parameter(string parameterName, string parameterValue)
         {
             Name = parameterName;

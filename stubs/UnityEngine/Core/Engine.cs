@@ -25,7 +25,6 @@ namespace UnityEngine
         class Routine
         {
             public MonoBehaviour owner;
-            public IEnumerator root;
             public Stack<IEnumerator> stack = new Stack<IEnumerator>();
             public Coroutine handle = new Coroutine();
             public object wait;
@@ -155,14 +154,6 @@ namespace UnityEngine
         {
             foreach (var root in roots.ToArray())
             {
-                if (type == typeof(GameObject))
-                {
-                    foreach (var t in root.GetComponentsInChildren<Transform>(false))
-                    {
-                        yield return t.gameObject;
-                    }
-                    continue;
-                }
                 foreach (var c in root.GetComponentsInChildren<Component>(false))
                 {
                     if (type.IsInstanceOfType(c))
@@ -320,7 +311,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return new Coroutine { done = true };
             }
-            var r = new Routine { owner = owner, root = routine };
+            var r = new Routine { owner = owner };
             r.stack.Push(routine);
             routines.Add(r);
             Advance(r);

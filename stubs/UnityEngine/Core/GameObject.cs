@@ -167,31 +167,5 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
         }
-
-        /// <summary>
-        /// Finds an object by its path of names from a scene root ("Canvas/Store/Tab"), inactive
-        /// ones included so the host can report them.
-        /// </summary>
-        public static GameObject Find(string name)
-        {
-            var parts = name.Trim('/').Split('/');
-            foreach (var root in Engine.roots.ToArray())
-            {
-                if (root.name != parts[0])
-                {
-                    continue;
-                }
-                var t = root.transform;
-                for (int i = 1; i < parts.Length && t != null; i++)
-                {
-                    t = t.Find(parts[i]);
-                }
-                if (t != null)
-                {
-                    return t.gameObject;
-                }
-            }
-            return null;
-        }
     }
 }

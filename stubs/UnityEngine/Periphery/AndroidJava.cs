@@ -7,11 +7,6 @@ namespace UnityEngine
         {
         }
 
-        public T Call<T>(string methodName, params object[] args)
-        {
-            return default(T);
-        }
-
         public T CallStatic<T>(string methodName, params object[] args)
         {
             return default(T);

@@ -20,8 +20,6 @@ namespace UnityEngine
         private Clip playing;
         private float time;
 
-        public bool isPlaying => playing != null;
-
         /// <summary>Stand-in host API: a clip of length seconds driving whatever sample sets.</summary>
         public void AddClip(string name, float length, Action<float> sample)
         {

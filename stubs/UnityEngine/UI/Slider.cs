@@ -14,13 +14,9 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; } }
-
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; } }
-
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
-        /// <summary>Clamped to minValue..maxValue; a change raises onValueChanged.</summary>
+        /// <summary>Clamped to the range; a change raises onValueChanged.</summary>
         public float value
         {
             get { return m_Value; }
