@@ -9,20 +9,18 @@ namespace UnityEngine.UI
         {
         }
 
-        [SerializeField] private float m_MinValue = 0f;
-        [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
-        /// <summary>Clamped to the range; a change raises onValueChanged.</summary>
+        /// <summary>Clamped to the default range 0..1; a change raises onValueChanged.</summary>
         public float value
         {
             get { return m_Value; }
             set
             {
-                float clamped = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                float clamped = Mathf.Clamp01(value);
                 if (clamped == m_Value)
                 {
                     return;
