@@ -56,7 +56,7 @@ public static class SdkScene
             .Set("_loadAllAdsButton", ButtonAt(tabViews[1].transform, "LoadAll", 0, 750, "Load all"))
             .Set("_networkTestAdUnits", new List<NetworkTestAdUnits>
             {
-                Network("Mopub", "mopub_banner", "mopub_interstitial", "mopub_rewarded"),
+                Network("Mopub", "mopub_banner", "mopub_interstitial", "mopub_rewarded", "mopub_ios_rewarded"),
                 Network("Applovin", string.Empty, "applovin_interstitial", "applovin_rewarded"),
                 Network("Admob", string.Empty, string.Empty, string.Empty),
             });
@@ -88,13 +88,13 @@ public static class SdkScene
         return button;
     }
 
-    static NetworkTestAdUnits Network(string name, string banner, string interstitial, string rewarded)
+    static NetworkTestAdUnits Network(string name, string banner, string interstitial, string rewarded, string iosRewarded = "")
     {
         var asset = ScriptableObject.CreateInstance<NetworkTestAdUnits>();
         asset.name = name;
         asset.NetworkName = name;
         asset.Set("_androidUnits", new AdUnits { BannerAdUnit = banner, InterstitialAdUnit = interstitial, RewardedVideoAdUnit = rewarded });
-        asset.Set("_iosUnits", new AdUnits { BannerAdUnit = string.Empty, InterstitialAdUnit = string.Empty, RewardedVideoAdUnit = string.Empty });
+        asset.Set("_iosUnits", new AdUnits { BannerAdUnit = string.Empty, InterstitialAdUnit = string.Empty, RewardedVideoAdUnit = iosRewarded });
         return asset;
     }
 

@@ -47,7 +47,7 @@ public abstract class Scene : IDisposable
     {
         Application.logMessageReceived -= OnLog;
         Engine.Reset();
-        foreach (var name in new[] { "DALMEVAN_COHORT", "DALMEVAN_GDPR_APPLICABLE", "DALMEVAN_CROSSPROMO_GAME", "DALMEVAN_NO_FILL" })
+        foreach (var name in new[] { "DALMEVAN_COHORT", "DALMEVAN_GDPR_APPLICABLE", "DALMEVAN_CROSSPROMO_GAME", "DALMEVAN_NO_FILL", "PLATFORM" })
         {
             Environment.SetEnvironmentVariable(name, null);
         }

@@ -81,6 +81,11 @@ public class SdkAndWheelTests : Scene
         Btn(Row + "[1]/RewardedVideo", Color.green, "1/1 ");
         Assert.True(At("Banner loaded for Mopub") < At("Fetching interstitial mopub"));
         Assert.True(At("Interstitial loaded for Mopub") < At("Fetching rewarded video mopub"));
+        Environment.SetEnvironmentVariable("PLATFORM", "IPhonePlayer");
+        Load("sdk");
+        Assert.Equal(new[] { "Mopub" }, OpenAds());
+        Run("click " + Row + "/RewardedVideo");
+        Assert.True(At("Fetching rewarded video mopub_ios_rewarded") >= 0);
     }
 
     [Fact]

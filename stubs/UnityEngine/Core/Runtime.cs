@@ -32,6 +32,8 @@ namespace UnityEngine
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
+    public enum RuntimePlatform { Android, IPhonePlayer }
+
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -41,6 +43,12 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
         public static bool isPlaying { get { return true; } }
+
+        /// <summary>From the PLATFORM environment variable (a RuntimePlatform name), else Android.</summary>
+        public static RuntimePlatform platform
+        {
+            get { return Enum.TryParse(Environment.GetEnvironmentVariable("PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.Android; }
+        }
 
         /// <summary>From the PERSISTENT_DATA_PATH environment variable, else a folder under the home.</summary>
         public static string persistentDataPath

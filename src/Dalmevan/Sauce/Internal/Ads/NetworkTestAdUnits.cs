@@ -14,11 +14,11 @@ namespace Dalmevan.Sauce.Internal.Ads
         public string NetworkName = "Unnamed";
 
         /// <summary>
-        /// Always returns the Android units, whatever the platform.
+        /// The iOS units on iOS, else the Android units.
         /// </summary>
         public AdUnits GetPlatformAdUnits()
         {
-            return _androidUnits;
+            return Application.platform == RuntimePlatform.IPhonePlayer ? _iosUnits : _androidUnits;
         }
     }
 }
