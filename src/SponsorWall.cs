@@ -61,10 +61,13 @@ public class SponsorWall : MonoBehaviour
             }
         }
         // One material copy is shared by all matching renderers, so a single mainTexture change
-        // retextures them all without touching the shared asset. A new copy is made on each
-        // Activate.
-        characterMaterial = new Material(charMaterials[0].material);
-        ballMaterial = new Material(ballRenderer.material);
+        // retextures them all without touching the shared asset. The copies are made on the
+        // first Activate and reused by the later ones.
+        if (characterMaterial == null)
+        {
+            characterMaterial = new Material(charMaterials[0].sharedMaterial);
+            ballMaterial = new Material(ballRenderer.sharedMaterial);
+        }
 
         ballRenderer.material = ballMaterial;
         foreach (MeshRenderer mesh in charMaterials)

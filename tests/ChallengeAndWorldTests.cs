@@ -67,6 +67,11 @@ public class ChallengeAndWorldTests : Scene
         Assert.Equal("0/" + d[0].target, Text(P + "0/Progress/Count"));
         Assert.True(On(badge));
         Assert.Equal("1", Text(badge + "/Count"));
+        Profile.PurchaseUpgrade(UpgradeId.Strength, true);
+        Profile.PurchaseUpgrade(UpgradeId.Strength, true);
+        Load("game");
+        Assert.Equal("Completed!", Text(P + "1/Progress/Count"));
+        Assert.Contains("animator{ShowReset=False}", Show(P + "1"));
     }
 
     [Fact]

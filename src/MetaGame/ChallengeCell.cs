@@ -150,7 +150,7 @@ namespace MetaGame
                         break;
                 }
 
-                showReset = playerChallenges.ResetChallengeAvailable();
+                showReset = playerChallenges.ResetChallengeAvailable() && playerChallenges.playerData[challengeID].status == PlayerChallenges.Status.InProgress;
 
                 challengeCellAnimator.SetBool("ShowReset", showReset);
 
@@ -397,6 +397,7 @@ namespace MetaGame
             coolDownSection.SetActive(false);
             // A COMPLETED CHALLENGE CAN ONLY BE CLAIMED, SO THE RESET BUTTON IS HIDDEN WHATEVER
             // ITS AVAILABILITY.
+            showReset = false;
             challengeCellAnimator.SetBool("ShowReset", false);
             progress.text = challengeComplete;
             // THE BAR SHOWS FULL HERE REGARDLESS OF THE STORED PROGRESS.

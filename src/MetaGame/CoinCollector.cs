@@ -68,7 +68,7 @@ namespace MetaGame
 
             // Each coin adds an equal share of the amount when it lands, so 100 coins over 20
             // images gives 5 per coin.
-            increment = (float)amount / (float)coins.Length;
+            increment = (double)amount / coins.Length;
 
             (transform as RectTransform).anchoredPosition = new Vector2(0, collectDouble ? -130 : 190);
 
@@ -101,7 +101,7 @@ namespace MetaGame
                 coins = GetComponentsInChildren<Image>(true);
             }
 
-            increment = (float)amount / (float)coins.Length;
+            increment = (double)amount / coins.Length;
 
             (transform as RectTransform).anchoredPosition = new Vector2(0, -300);
 
@@ -132,7 +132,7 @@ namespace MetaGame
                 coins = GetComponentsInChildren<Image>(true);
             }
 
-            increment = (float)amount / (float)coins.Length;
+            increment = (double)amount / coins.Length;
 
             (transform as RectTransform).anchoredPosition = new Vector2(425, 750 + challengeID * -300);
 

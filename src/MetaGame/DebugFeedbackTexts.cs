@@ -52,6 +52,10 @@ namespace MetaGame
             this.metaGameManager = metaGameManager;
             launchController = FindObjectOfType<LaunchBallController>();
 
+            HideButton.onClick.RemoveListener(HideThis);
+            PlayFeedbackButton.onClick.RemoveListener(ShowText);
+            GetNextTypeButton.onClick.RemoveListener(GetNextTextType);
+            GetNextIntButton.onClick.RemoveListener(GetNextTextInt);
             HideButton.onClick.AddListener(HideThis);
             PlayFeedbackButton.onClick.AddListener(ShowText);
             GetNextTypeButton.onClick.AddListener(GetNextTextType);

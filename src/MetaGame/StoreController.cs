@@ -305,11 +305,11 @@ namespace MetaGame {
 
             // "random" is always ordered first, then unlocked strips before locked ones. Unlocked
             // pairs are ordered by their localised name, and locked pairs compare as equal.
-            if (x.itemId == "random" || (xUnlocked && !yUnlocked)) {
+            if ((x.itemId == "random" && y.itemId != "random") || (xUnlocked && !yUnlocked)) {
                 return -1;
             }
 
-            if (y.itemId == "random" || (yUnlocked && !xUnlocked)) {
+            if ((y.itemId == "random" && x.itemId != "random") || (yUnlocked && !xUnlocked)) {
                 return 1;
             }
 
