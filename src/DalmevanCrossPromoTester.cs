@@ -51,8 +51,10 @@ public class DalmevanCrossPromoTester : MonoBehaviour
     {
         string cacheDir = Application.temporaryCachePath + "/DalmevanAds";
 
-        // Throws if the folder does not exist.
-        Directory.Delete(cacheDir, true);
+        if (Directory.Exists(cacheDir))
+        {
+            Directory.Delete(cacheDir, true);
+        }
     }
 
     private void ShowCrossPromo()

@@ -47,6 +47,21 @@ namespace Dalmevan.Sauce.Internal.Ads
                 _benchmarkResult = FPSGraph.GetBenchmarkResult(_network + "Banner");
                 UpdateUI();
             };
+
+            OnAdShown += delegate (float height)
+            {
+                if (!_isLoading)
+                {
+                    return;
+                }
+
+                _loadedCount++;
+                _isLoading = false;
+
+                Debug.Log("[Test] Banner loaded for " + _network);
+                _benchmarkResult = FPSGraph.GetBenchmarkResult(_network + "Banner");
+                UpdateUI();
+            };
         }
 
         private Color Color { set { _image.color = value; } }
@@ -74,21 +89,6 @@ namespace Dalmevan.Sauce.Internal.Ads
 
             // The benchmark key must match the one read in the result handlers.
             FPSGraph.StartBenchmark(_network + "Banner");
-
-            OnAdShown += delegate (float height)
-            {
-                if (!_isLoading)
-                {
-                    return;
-                }
-
-                _loadedCount++;
-                _isLoading = false;
-
-                Debug.Log("[Test] Banner loaded for " + _network);
-                _benchmarkResult = FPSGraph.GetBenchmarkResult(_network + "Banner");
-                UpdateUI();
-            };
 
             Show();
             UpdateUI();

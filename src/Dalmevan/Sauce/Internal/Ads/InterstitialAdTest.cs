@@ -75,6 +75,16 @@ namespace Dalmevan.Sauce.Internal.Ads
 
                 UpdateUI();
             };
+
+            OnComplete += () =>
+            {
+                Debug.Log(
+                    String.Format("[Test] Interstitial completed for {0}",
+                        _network)
+                );
+
+                UpdateUI();
+            };
         }
 
         private Color Color
@@ -109,18 +119,6 @@ namespace Dalmevan.Sauce.Internal.Ads
         {
             if (IsLoaded())
             {
-                // A new handler is added on every show, so earlier handlers are still attached and
-                // each one logs.
-                OnComplete += () =>
-                {
-                    Debug.Log(
-                        String.Format("[Test] Interstitial completed for {0}",
-                            _network)
-                    );
-
-                    UpdateUI();
-                };
-
                 Show();
             }
             else if (IsLoading())

@@ -70,6 +70,18 @@ namespace Dalmevan.Sauce.Internal.Ads
 
                 UpdateUI();
             };
+
+            OnComplete += completed =>
+            {
+                Debug.Log(
+                    String.Format("[Test] Rewarded video completed for {0}: {1}",
+                        _network, completed)
+                );
+
+                _lastCompleted = completed;
+
+                UpdateUI();
+            };
         }
 
         private Color Color
@@ -104,19 +116,6 @@ namespace Dalmevan.Sauce.Internal.Ads
         {
             if (IsLoaded())
             {
-                // A handler is added on each show, so earlier handlers stay attached.
-                OnComplete += completed =>
-                {
-                    Debug.Log(
-                        String.Format("[Test] Rewarded video completed for {0}: {1}",
-                            _network, completed)
-                    );
-
-                    _lastCompleted = completed;
-
-                    UpdateUI();
-                };
-
                 Show();
             }
             else if (IsLoading())
