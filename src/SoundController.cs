@@ -25,13 +25,11 @@ public class SoundController : MonoBehaviour
     {
         foreach (SoundClip clip in soundClips)
         {
-            // SoundClip is a class, so setting source on c also sets it on the array element.
-            SoundClip c = clip;
-            c.source = gameObject.AddComponent<AudioSource>();
+            clip.source = gameObject.AddComponent<AudioSource>();
 
-            c.source.playOnAwake = false;
-            c.source.clip = c.File;
-            c.source.volume = c.Volume;
+            clip.source.playOnAwake = false;
+            clip.source.clip = clip.File;
+            clip.source.volume = clip.Volume;
         }
     }
 

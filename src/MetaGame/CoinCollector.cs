@@ -153,8 +153,6 @@ namespace MetaGame
             {
                 int finishedCount = 0;
 
-                AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(0);
-
                 for (int i = 0; i < coins.Length; i ++)
                 {
                     if (animTime >= coinAnimData[i].startTime)

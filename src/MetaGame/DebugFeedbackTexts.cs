@@ -61,10 +61,9 @@ namespace MetaGame
             GetNextTypeButton.onClick.AddListener(GetNextTextType);
             GetNextIntButton.onClick.AddListener(GetNextTextInt);
 
-            StringsTest test = new StringsTest();
             for(int i = 0; i < stringLists.Length; i += 1)
             {
-                test = new StringsTest();
+                StringsTest test = new StringsTest();
                 test.stringType = stringLists[i].name;
                 test.strings = stringLists[i].GetStrings();
                 stringTests.Add(test);

@@ -204,7 +204,6 @@ namespace MetaGame {
 
             GetCategoryById(CategoryId.Strips).tab.gameObject.SetActive(true);
             GetCategoryById(CategoryId.Balls).tab.gameObject.SetActive(true);
-            GetCategoryById(CategoryId.Strips).tab.gameObject.SetActive(true);
 
             hapticToggle.isOn = (DallaVo.HapticFeedback.GetIsEnabled());
             audioToggle.isOn = AudioEnabled;

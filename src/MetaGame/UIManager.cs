@@ -90,7 +90,6 @@ namespace MetaGame
         public void CheckFTUE()
         {
             bool ftue = profileManager.FTUECompleted;
-            bool wow = true;
 
             // Until the tutorial is done, the hint depends on whether the coins cover a Strength
             // upgrade.
@@ -111,7 +110,7 @@ namespace MetaGame
                     connections.arrow.gameObject.SetActive(true);
                 }
             }
-            else if (ftue == wow)
+            else
             {
                 connections.tipText.gameObject.SetActive(false);
                 connections.upgradeMask.gameObject.SetActive(false);

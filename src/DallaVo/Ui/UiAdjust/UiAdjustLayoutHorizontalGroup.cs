@@ -40,7 +40,6 @@ namespace DallaVo.Ui.UiAdjust
         {
             cachedLayoutGroup.spacing = setValue.spacing;
             cachedLayoutGroup.padding.left = setValue.left;
-            cachedLayoutGroup.padding.left = setValue.left;
             cachedLayoutGroup.padding.right = setValue.right;
             cachedLayoutGroup.padding.top = setValue.top;
             cachedLayoutGroup.padding.bottom = setValue.bottom;
@@ -49,7 +48,6 @@ namespace DallaVo.Ui.UiAdjust
         protected override void ApplyAdjustDelta(HorizontalLayoutInfo deltaAdjust)
         {
             cachedLayoutGroup.spacing = deltaAdjust.spacing;
-            cachedLayoutGroup.padding.left = deltaAdjust.left;
             cachedLayoutGroup.padding.left = deltaAdjust.left;
             cachedLayoutGroup.padding.right = deltaAdjust.right;
             cachedLayoutGroup.padding.top = deltaAdjust.top;
