@@ -239,7 +239,7 @@ public class FPSGraph : MonoBehaviour
 
         if (_separatorColorBool)
         {
-            return new Color(1, (float)0.5, 0);
+            return new Color(1, 0.5f, 0);
         }
 
         return Color.cyan;
@@ -303,8 +303,8 @@ public class FPSGraph : MonoBehaviour
     /// </summary>
     private void DrawLine(Texture2D tex, int x0, int y0, int x1, int y1, Color col)
     {
-        int dy = (int)(y1 - y0);
-        int dx = (int)(x1 - x0);
+        int dy = y1 - y0;
+        int dx = x1 - x0;
         int stepx, stepy;
 
         if (dy < 0)

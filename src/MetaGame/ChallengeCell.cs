@@ -310,7 +310,7 @@ namespace MetaGame
 
             // INVERSELERP GIVES 0 WHEN THE TARGET IS 0, SO A ZERO TARGET SHOWS THE MINIMUM FILL
             // RATHER THAN DIVIDING BY ZERO.
-            var normalisedProgress = Mathf.InverseLerp(0f, (float)currentTarget, currentProgress);
+            var normalisedProgress = Mathf.InverseLerp(0f, currentTarget, currentProgress);
             // THE BAR NEVER DRAWS EMPTY. WITH MINFILLAMOUNT 0.075, 2 OF 40 GIVES 0.05 AND IS
             // RAISED TO 0.075. PROGRESS PAST THE TARGET IS CAPPED AT 1.
             normalisedProgress = Mathf.Clamp(normalisedProgress, minFillAmount, 1f);
@@ -339,7 +339,7 @@ namespace MetaGame
                 currentProgress = playerChallenges.playerData[challengeID].progress;
                 // THIS USES THE CACHED TARGET FROM SETUPINPROGRESS. A CHANGED TARGET ONLY SHOWS
                 // AFTER SETUPINPROGRESS RUNS AGAIN.
-                var normalisedProgress = Mathf.InverseLerp(0f, (float)currentTarget, currentProgress);
+                var normalisedProgress = Mathf.InverseLerp(0f, currentTarget, currentProgress);
                 normalisedProgress = Mathf.Clamp(normalisedProgress, minFillAmount, 1f);
                 progressSlider.value = normalisedProgress;
                 progress.text = currentProgress + "/" + currentTarget;
@@ -415,8 +415,8 @@ namespace MetaGame
         {
             // ANALYTICS CALLS
             FirebaseAnalytics.LogEvent("Challenge_Reset", new Parameter[] {
-                    new Parameter("Player_Level", (long)metaGameManager.ProfileManager.CurrentLevel),
-                    new Parameter("Session_Count", (long)metaGameManager.SessionCount),
+                    new Parameter("Player_Level", metaGameManager.ProfileManager.CurrentLevel),
+                    new Parameter("Session_Count", metaGameManager.SessionCount),
                     new Parameter("Cohort", metaGameManager.TimeCohort),
                     new Parameter("Challenge_ID", playerChallenges.playerData[challengeID].name + "_" + playerChallenges.playerData[challengeID].levelUnlock) });
 
@@ -433,8 +433,8 @@ namespace MetaGame
             {
                 // ANALYTICS CALLS
                 FirebaseAnalytics.LogEvent("Challenge_Completed", new Parameter[] {
-                    new Parameter("Player_Level", (long)metaGameManager.ProfileManager.CurrentLevel),
-                    new Parameter("Session_Count", (long)metaGameManager.SessionCount),
+                    new Parameter("Player_Level", metaGameManager.ProfileManager.CurrentLevel),
+                    new Parameter("Session_Count", metaGameManager.SessionCount),
                     new Parameter("Cohort", metaGameManager.TimeCohort),
                     new Parameter("Challenge_ID", playerChallenges.playerData[challengeID].name + "_" + playerChallenges.playerData[challengeID].levelUnlock) });
 

@@ -636,7 +636,7 @@ namespace MetaGame {
             }
             canvas.alpha = end;
             // Input is re-enabled only when fully shown, so a faded-out store never takes taps.
-            canvas.blocksRaycasts = canvas.interactable = (end == 1f ? true : false);
+            canvas.blocksRaycasts = canvas.interactable = end == 1f;
             yield return null;
         }
 
