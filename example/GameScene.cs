@@ -344,11 +344,11 @@ public static class GameScene
         S.Add<Image>(unlock.transform, "Glow", 0, 0, 260, 100).transform.SetAsFirstSibling();
         S.Add<Image>(unlock.transform, "Coin", -80, 0, 50, 50).gameObject.AddComponent<Selectable>().transform.SetSiblingIndex(1);
         unlock.onClick.AddPersistentListener(store, "OnUnlock");
-        var name1 = Button(stripsPanel, "ChangeName", 0, -650, "loc_change_name");
-        name1.onClick.AddPersistentListener(store, "OnChangeName");
+        var changeName = Button(stripsPanel, "ChangeName", 0, -650, "loc_change_name");
+        changeName.onClick.AddPersistentListener(store, "OnChangeName");
         var number = Button(stripsPanel, "ChangeNumber", 300, -650, "loc_change_number");
         number.onClick.AddPersistentListener(store, "OnChangeNumber");
-        store.Set("unlockButton", unlock).Set("changeNameButton", name1).Set("changeNumberButton", number)
+        store.Set("unlockButton", unlock).Set("changeNameButton", changeName).Set("changeNumberButton", number)
             .Set("customisationButtonsAnimator", stripsPanel.gameObject.AddComponent<Animator>());
     }
 

@@ -23,8 +23,8 @@ public class AnchorToWorldTransform : MonoBehaviour
 
         // A 1080 reference width on a 2160 px screen gives 0.5. The parent must hold the
         // CanvasScaler, and the anchors must sit bottom-left.
-        float scaleFactV = (parentCanvasScaler.referenceResolution.x / Screen.width);
+        float scaleFactor = (parentCanvasScaler.referenceResolution.x / Screen.width);
 
-        rt.anchoredPosition = screenPos * scaleFactV;
+        rt.anchoredPosition = screenPos * scaleFactor;
     }
 }

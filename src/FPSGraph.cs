@@ -49,8 +49,8 @@ public class FPSGraph : MonoBehaviour
 
     private static DateTime _appStartTime;
 
-    private bool _separatorColorBool;
-    private int _separatorColorTemp = -1;
+    private bool _separatorIsOrange;
+    private int _separatorIndexInPair = -1;
 
     void Awake()
     {
@@ -113,7 +113,7 @@ public class FPSGraph : MonoBehaviour
         Instance._separatorList.Add(timeEnd);
         DateTime dateTimeEnd = DateTime.Now;
 
-        int above = 0;
+        int belowHalf = 0;
         int tot = 0;
 
         // Ticks with no sample count as 0 fps. For example, 10 ticks with 4 below 30 fps and 3 at
@@ -135,13 +135,13 @@ public class FPSGraph : MonoBehaviour
 
             if (value < Instance._maximum / 2)
             {
-                above++;
+                belowHalf++;
             }
         }
 
         // If every tick was at or above _maximum, or start and end fall in the same tick, the
         // result is 0.
-        float percentage = (tot > 0) ? (above * 100f / tot) : 0;
+        float percentage = (tot > 0) ? (belowHalf * 100f / tot) : 0;
 
         Debug.Log(
             String.Format("FPSGraph: {0} : {1} (in {2}s)",
@@ -185,8 +185,8 @@ public class FPSGraph : MonoBehaviour
         ClearGraph();
         // Separators alternate between cyan and orange in pairs. Resetting the counter here keeps
         // the colours fixed from one redraw to the next.
-        _separatorColorTemp = -1;
-        _separatorColorBool = false;
+        _separatorIndexInPair = -1;
+        _separatorIsOrange = false;
 
         int lastX = 0;
         int lastY = 0;
@@ -229,15 +229,15 @@ public class FPSGraph : MonoBehaviour
     private Color GetSeparatorColor()
     {
         // The pattern is cyan, cyan, orange, orange and so on. The first call gives cyan.
-        _separatorColorTemp++;
+        _separatorIndexInPair++;
 
-        if (_separatorColorTemp >= 2)
+        if (_separatorIndexInPair >= 2)
         {
-            _separatorColorBool = !_separatorColorBool;
-            _separatorColorTemp = 0;
+            _separatorIsOrange = !_separatorIsOrange;
+            _separatorIndexInPair = 0;
         }
 
-        if (_separatorColorBool)
+        if (_separatorIsOrange)
         {
             return new Color(1, 0.5f, 0);
         }

@@ -28,10 +28,10 @@ public class LocalisationController
             localeFile = Resources.Load<TextAsset>("Locale/" + languageCode);
         }
 
-        Dictionary<string, object> localsationData = (Dictionary<string, object>)Json.Deserialize(localeFile.text);
+        Dictionary<string, object> localisationData = (Dictionary<string, object>)Json.Deserialize(localeFile.text);
         // The file holds one top-level object keyed by language code, with the key to text map
         // under it.
-        localisation = (Dictionary<string, object>)localsationData[languageCode];
+        localisation = (Dictionary<string, object>)localisationData[languageCode];
     }
     #endregion
 

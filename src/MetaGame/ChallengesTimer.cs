@@ -31,7 +31,7 @@ namespace MetaGame
         int challengeTarget;
         int challengeID;
 
-        PlayerChallenges.Status[] prevFameStatus;
+        PlayerChallenges.Status[] prevFrameStatus;
 
         [SerializeField]
         private ChallengeToaster toaster;
@@ -51,10 +51,10 @@ namespace MetaGame
             // Every entry starts as Completed, so challenges already completed at setup never
             // toast; only a later change into Completed does. The length is fixed here, so
             // playerData must not grow after SetUp.
-            prevFameStatus = new PlayerChallenges.Status[playerChallenges.playerData.Length];
+            prevFrameStatus = new PlayerChallenges.Status[playerChallenges.playerData.Length];
             for (int i = 0; i < playerChallenges.playerData.Length; i++)
             {
-                prevFameStatus[i] = PlayerChallenges.Status.Completed;
+                prevFrameStatus[i] = PlayerChallenges.Status.Completed;
             }
             toasterStatus = ToasterStatus.hidden;
         }
@@ -90,7 +90,7 @@ namespace MetaGame
                     {
                         challengesCompletedCount++;
                         
-                        if (prevFameStatus[i] != PlayerChallenges.Status.Completed)
+                        if (prevFrameStatus[i] != PlayerChallenges.Status.Completed)
                         {
                             QueueToaster(playerChallenges.playerData[i].description,
                                 playerChallenges.playerData[i].target, i);
@@ -99,7 +99,7 @@ namespace MetaGame
 
                     // This is recorded after the check so each change into Completed queues at
                     // most once.
-                    prevFameStatus[i] = playerChallenges.playerData[i].status;
+                    prevFrameStatus[i] = playerChallenges.playerData[i].status;
                 }
                 
                 // A queued toast waits until the level-up and collect dialogues are both hidden.

@@ -43,20 +43,20 @@ namespace MetaGame
             canvasGroup.blocksRaycasts = toggle;
         }
 
-        public void ShowUIPanel(LevelUpInfo levelUpinfo, GameObject confetti, LocalisationController locController)
+        public void ShowUIPanel(LevelUpInfo levelUpInfo, GameObject confetti, LocalisationController locController)
         {
             // levelUpTexts is indexed from level 2, the first level that can be reached by
             // levelling up, so level 2 reads entry 0; a level below 2 or past the array end
             // throws.
-            titleText.text = locController.GetString(levelUpTexts[levelUpinfo.level - 2]).ToUpper();
-            levelText.text = levelUpinfo.level.ToString();
+            titleText.text = locController.GetString(levelUpTexts[levelUpInfo.level - 2]).ToUpper();
+            levelText.text = levelUpInfo.level.ToString();
             // Starts the bonus texts at the old values, current minus increment, so the count-up
             // begins from what the player had before.
-            UpdateStrengthText(levelUpinfo.currentStrengthBonus - levelUpinfo.strengthPercentIncrement, locController);
-            UpdateCurrencyText(levelUpinfo.currentCurrencyBonus - levelUpinfo.currencyPercentIncrement, locController);
+            UpdateStrengthText(levelUpInfo.currentStrengthBonus - levelUpInfo.strengthPercentIncrement, locController);
+            UpdateCurrencyText(levelUpInfo.currentCurrencyBonus - levelUpInfo.currencyPercentIncrement, locController);
             // Each call starts a new coroutine and never stops an earlier one, so showing the
             // panel twice in quick succession runs two count-ups over the same texts.
-            StartCoroutine(LerpLevelIncrease(levelUpinfo,locController));
+            StartCoroutine(LerpLevelIncrease(levelUpInfo,locController));
             EnableUIPanel(true);
             anim.Play(ShowPanel);
             this.confetti = confetti;
@@ -72,7 +72,7 @@ namespace MetaGame
             confetti.gameObject.SetActive(false);
         }
 
-        private IEnumerator LerpLevelIncrease(LevelUpInfo levelUpinfo, LocalisationController locController)
+        private IEnumerator LerpLevelIncrease(LevelUpInfo levelUpInfo, LocalisationController locController)
         {
             float time = 0f;
             // Holds the old values on screen for delayNumbersIncrement seconds, measured in scaled
@@ -90,15 +90,15 @@ namespace MetaGame
                 // still lands on the new value; with incrementTime 2 and time 1, lerp is 0.5.
                 float lerp = Mathf.InverseLerp(0f,incrementTime,time);
 
-                UpdateStrengthText((int)Mathf.Lerp(levelUpinfo.currentStrengthBonus - levelUpinfo.strengthPercentIncrement,
-                                                   levelUpinfo.currentStrengthBonus, lerp), locController);
-                UpdateCurrencyText((int)Mathf.Lerp(levelUpinfo.currentCurrencyBonus - levelUpinfo.currencyPercentIncrement,
-                                                   levelUpinfo.currentCurrencyBonus, lerp), locController);
+                UpdateStrengthText((int)Mathf.Lerp(levelUpInfo.currentStrengthBonus - levelUpInfo.strengthPercentIncrement,
+                                                   levelUpInfo.currentStrengthBonus, lerp), locController);
+                UpdateCurrencyText((int)Mathf.Lerp(levelUpInfo.currentCurrencyBonus - levelUpInfo.currencyPercentIncrement,
+                                                   levelUpInfo.currentCurrencyBonus, lerp), locController);
                 yield return null;
             }
             // The cast to int truncates, so the final values are set explicitly after the loop.
-            UpdateStrengthText(levelUpinfo.currentStrengthBonus, locController);
-            UpdateCurrencyText(levelUpinfo.currentCurrencyBonus, locController);
+            UpdateStrengthText(levelUpInfo.currentStrengthBonus, locController);
+            UpdateCurrencyText(levelUpInfo.currentCurrencyBonus, locController);
             yield return null;
         }
 

@@ -160,23 +160,23 @@ namespace MetaGame
         /// </summary>
         public void OfferFreeUpgrade()
         {
-            UpgradeButton ballButton = null;
+            UpgradeButton freeUpgradeButton = null;
             foreach (var but in upgradeButtons)
             {
                 if (but.HasFreeUpgrade)
                 {
-                    ballButton = but;
+                    freeUpgradeButton = but;
                     break;
                 }
             }
 
-            if (ballButton == null)
+            if (freeUpgradeButton == null)
             {
                 upgradeButtons[Random.Range(0, upgradeButtons.Length)].OfferFreeUpgrade();
             }
             else
             {
-                ballButton.IntrementFreeUpgradeCounter();
+                freeUpgradeButton.IncrementFreeUpgradeCounter();
             }
         }
 
@@ -185,14 +185,14 @@ namespace MetaGame
             connections.collectDialogue.Show(title, description, startAmount, amount, rewardMultiplier, isOfflineEarnings);
         }
 
-        public void CollectMidGameCoins(long startAmmount, long ammount)
+        public void CollectMidGameCoins(long startAmount, long amount)
         {
-            connections.collectDialogue.CollectMidGame(startAmmount, ammount);
+            connections.collectDialogue.CollectMidGame(startAmount, amount);
         }
 
-        public void CollectChallengeCoins(long startAmmount, long ammount, int challengeID)
+        public void CollectChallengeCoins(long startAmount, long amount, int challengeID)
         {
-            connections.collectDialogue.CollectChallenge(startAmmount, ammount, challengeID);
+            connections.collectDialogue.CollectChallenge(startAmount, amount, challengeID);
         }
 
         public void EnableIAP()

@@ -50,7 +50,7 @@ namespace MetaGame
             Refresh();
         }
 
-        public void IntrementFreeUpgradeCounter()
+        public void IncrementFreeUpgradeCounter()
         {
             freeUpgrades++;
             Refresh();
