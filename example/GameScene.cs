@@ -32,10 +32,10 @@ public static class GameScene
         var environment = BuildMiniGame();
         BuildPrefabs();
 
-        var game = S.Add<Canvas>(null, "Game", 540, 960, 1080, 1920).gameObject;
+        var game = SceneBuilder.Add<Canvas>(null, "Game", 540, 960, 1080, 1920).gameObject;
         game.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080, 1920);
         var manager = game.AddComponent<MetaGameManager>();
-        var store = S.Add<Canvas>(null, "Store", 540, 960, 1080, 1920).gameObject.AddComponent<StoreController>();
+        var store = SceneBuilder.Add<Canvas>(null, "Store", 540, 960, 1080, 1920).gameObject.AddComponent<StoreController>();
         manager.Set("uiConnections", BuildHud(game.transform, environment))
             .Set("storeController", store)
             .Set("debugFeedbackTexts", BuildDebugFeedback(game.transform))
@@ -45,8 +45,8 @@ public static class GameScene
         var sounds = new GameObject("Sounds").AddComponent<SoundController>();
         sounds.Set("soundClips", new[]
         {
-            new SoundClip { name = "kick", File = S.Clip("kick", 0.5f), Volume = 1f },
-            new SoundClip { name = "crowd", File = S.Clip("crowd", 3f), Volume = 0.6f },
+            new SoundClip { name = "kick", File = SceneBuilder.Clip("kick", 0.5f), Volume = 1f },
+            new SoundClip { name = "crowd", File = SceneBuilder.Clip("crowd", 3f), Volume = 0.6f },
         });
     }
 
@@ -77,7 +77,7 @@ public static class GameScene
     static void BuildPrefabs()
     {
         var badge = Engine.CreatePrefab("prefab_badge_notification");
-        var badgeText = S.Add<TextMeshProUGUI>(badge.transform, "Count", 0, 0, 40, 40);
+        var badgeText = SceneBuilder.Add<TextMeshProUGUI>(badge.transform, "Count", 0, 0, 40, 40);
         badge.AddComponent<RectTransform>();
         badge.AddComponent<Image>().color = Color.red;
         Resources.Register("prefab_badge_notification", badge.AddComponent<BadgeNotification>().Set("notificationText", badgeText).gameObject);
@@ -88,7 +88,7 @@ public static class GameScene
             .Set("incrementButton", Button(debug.transform, "Increment", -300, 0, "+1"))
             .Set("penultimateButton", Button(debug.transform, "OneShort", -100, 0, "-1"))
             .Set("newChallengeButton", Button(debug.transform, "Next", 100, 0, ">"))
-            .Set("challengeIDText", S.Add<TextMeshProUGUI>(debug.transform, "Id", 300, 0, 100, 60)).gameObject);
+            .Set("challengeIDText", SceneBuilder.Add<TextMeshProUGUI>(debug.transform, "Id", 300, 0, 100, 60)).gameObject);
 
         var wall = Engine.CreatePrefab("prefab_customisation");
         var player = new GameObject("Player");
@@ -116,8 +116,8 @@ public static class GameScene
             .Set("characterName", playerName.AddComponent<TextMeshPro>())
             .Set("characterNumber", playerNumber.AddComponent<TextMeshPro>())
             .Set("audioSource", wall.AddComponent<AudioSource>())
-            .Set("unlockSound", S.Clip("unlock", 1f))
-            .Set("tickSound", S.Clip("tick", 0.1f)).gameObject);
+            .Set("unlockSound", SceneBuilder.Clip("unlock", 1f))
+            .Set("tickSound", SceneBuilder.Clip("tick", 0.1f)).gameObject);
 
         foreach (var trail in new[] { "gold", "fire" })
         {
@@ -128,28 +128,28 @@ public static class GameScene
     static UIConnections BuildHud(Transform game, EnviromentController environment)
     {
         var c = new UIConnections();
-        var hud = S.Node(game, "HUD", 0, 0, 1080, 1920).transform;
-        var coins = S.Add<TextMeshProUGUI>(hud, "Coins", 0, 850, 400, 80);
+        var hud = SceneBuilder.Node(game, "HUD", 0, 0, 1080, 1920).transform;
+        var coins = SceneBuilder.Add<TextMeshProUGUI>(hud, "Coins", 0, 850, 400, 80);
         coins.gameObject.AddComponent<CurrencyText>().Set("currencyId", CurrencyId.Coins);
-        c.levelText = S.Add<TextMeshProUGUI>(hud, "Level", -450, 850, 100, 80);
-        c.levelIcon = S.Add<Image>(hud, "LevelIcon", -350, 850, 80, 80).gameObject.AddComponent<LevelIcon>();
-        c.targetDistance = S.Add<TextMeshProUGUI>(hud, "Target", 450, 850, 150, 80);
-        S.Add<TextMeshProUGUI>(hud, "TargetLabel", 450, 780, 150, 40).text = "loc_target";
-        c.levelBar = S.Add<Slider>(hud, "LevelBar", 0, 750, 800, 30);
+        c.levelText = SceneBuilder.Add<TextMeshProUGUI>(hud, "Level", -450, 850, 100, 80);
+        c.levelIcon = SceneBuilder.Add<Image>(hud, "LevelIcon", -350, 850, 80, 80).gameObject.AddComponent<LevelIcon>();
+        c.targetDistance = SceneBuilder.Add<TextMeshProUGUI>(hud, "Target", 450, 850, 150, 80);
+        SceneBuilder.Add<TextMeshProUGUI>(hud, "TargetLabel", 450, 780, 150, 40).text = "loc_target";
+        c.levelBar = SceneBuilder.Add<Slider>(hud, "LevelBar", 0, 750, 800, 30);
         c.currentDistance = Marker(c.levelBar.transform, "Current");
         c.bestDistance = Marker(c.levelBar.transform, "Best");
-        c.hitText = S.Add<TextMeshProUGUI>(hud, "HitText", 0, 300, 800, 100);
+        c.hitText = SceneBuilder.Add<TextMeshProUGUI>(hud, "HitText", 0, 300, 800, 100);
         c.hitText.gameObject.SetActive(false);
-        c.tipText = S.Add<TextMeshProUGUI>(hud, "Tip", 0, 0, 800, 100);
-        c.upgradeMask = S.Add<Image>(hud, "UpgradeMask", 0, -700, 1080, 300);
-        c.arrow = S.Add<RawImage>(hud, "Arrow", 0, -500, 100, 100);
+        c.tipText = SceneBuilder.Add<TextMeshProUGUI>(hud, "Tip", 0, 0, 800, 100);
+        c.upgradeMask = SceneBuilder.Add<Image>(hud, "UpgradeMask", 0, -700, 1080, 300);
+        c.arrow = SceneBuilder.Add<RawImage>(hud, "Arrow", 0, -500, 100, 100);
 
-        var popup = S.Node(hud, "LevelInfo", -300, 650, 400, 200).AddComponent<LevelInfoPopup>();
-        c.levelInfoPopup = popup.Set("levelText", S.Add<TextMeshProUGUI>(popup.transform, "Level", 0, 60, 400, 60))
-            .Set("strengthText", S.Add<TextMeshProUGUI>(popup.transform, "Strength", 0, 0, 400, 60))
-            .Set("currencyText", S.Add<TextMeshProUGUI>(popup.transform, "Currency", 0, -60, 400, 60));
+        var popup = SceneBuilder.Node(hud, "LevelInfo", -300, 650, 400, 200).AddComponent<LevelInfoPopup>();
+        c.levelInfoPopup = popup.Set("levelText", SceneBuilder.Add<TextMeshProUGUI>(popup.transform, "Level", 0, 60, 400, 60))
+            .Set("strengthText", SceneBuilder.Add<TextMeshProUGUI>(popup.transform, "Strength", 0, 0, 400, 60))
+            .Set("currencyText", SceneBuilder.Add<TextMeshProUGUI>(popup.transform, "Currency", 0, -60, 400, 60));
 
-        var buttons = S.Add<CanvasGroup>(hud, "UpgradeButtons", 0, -750, 1080, 200);
+        var buttons = SceneBuilder.Add<CanvasGroup>(hud, "UpgradeButtons", 0, -750, 1080, 200);
         c.upgradeButtons = buttons;
         c.upgradeButtonsAnimator = buttons.gameObject.AddComponent<Animator>();
         Upgrade(buttons.transform, "Strength", UpgradeId.Strength, -250);
@@ -158,60 +158,60 @@ public static class GameScene
         c.iapCogToggle = Slide(hud, "IapCog", 450, 600, new Vector2(-150, 0));
         c.iapToggle = Slide(hud, "Iap", 450, 450, new Vector2(-300, 0));
 
-        S.Add<RectTransform>(game, "BallMarker", 0, 0, 60, 60).gameObject.AddComponent<AnchorToWorldTransform>()
+        SceneBuilder.Add<RectTransform>(game, "BallMarker", 0, 0, 60, 60).gameObject.AddComponent<AnchorToWorldTransform>()
             .Set("worldTransform", environment.transform.Find("Ball"));
 
         c.collectDialogue = BuildCollectDialogue(game, coins);
         c.levelUpController = BuildLevelUp(game, environment);
-        c.confetti = S.Node(game, "Confetti", 0, 500, 1080, 600);
+        c.confetti = SceneBuilder.Node(game, "Confetti", 0, 500, 1080, 600);
         c.confetti.SetActive(false);
         return c;
     }
 
     static DistancePanel Marker(Transform bar, string name)
     {
-        var marker = S.Node(bar, name, 0, 40, 80, 50).AddComponent<DistancePanel>();
-        return marker.Set("distanceText", S.Add<TextMeshProUGUI>(marker.transform, "Text", 0, 0, 80, 50));
+        var marker = SceneBuilder.Node(bar, name, 0, 40, 80, 50).AddComponent<DistancePanel>();
+        return marker.Set("distanceText", SceneBuilder.Add<TextMeshProUGUI>(marker.transform, "Text", 0, 0, 80, 50));
     }
 
     static void Upgrade(Transform parent, string name, UpgradeId id, float x)
     {
-        var upgrade = S.Node(parent, name, x, 0, 400, 180).AddComponent<UpgradeButton>();
+        var upgrade = SceneBuilder.Node(parent, name, x, 0, 400, 180).AddComponent<UpgradeButton>();
         var button = Button(upgrade.transform, "Button", 0, 0, "loc_upgrade_" + name.ToLower());
         upgrade.Set("upgradeId", id).Set("button", button)
-            .Set("costText", S.Add<TextMeshProUGUI>(upgrade.transform, "Cost", 0, -60, 300, 50))
-            .Set("levelText", S.Add<TextMeshProUGUI>(upgrade.transform, "Level", 0, 60, 300, 50));
+            .Set("costText", SceneBuilder.Add<TextMeshProUGUI>(upgrade.transform, "Cost", 0, -60, 300, 50))
+            .Set("levelText", SceneBuilder.Add<TextMeshProUGUI>(upgrade.transform, "Level", 0, 60, 300, 50));
     }
 
     static UiPositionToggle Slide(Transform parent, string name, float x, float y, Vector2 offset)
     {
-        var toggle = S.Node(parent, name, 0, 0, 1080, 1920).AddComponent<UiPositionToggle>();
-        var element = S.Add<Image>(toggle.transform, "Panel", x, y, 150, 150);
+        var toggle = SceneBuilder.Node(parent, name, 0, 0, 1080, 1920).AddComponent<UiPositionToggle>();
+        var element = SceneBuilder.Add<Image>(toggle.transform, "Panel", x, y, 150, 150);
         return toggle.Set("elementTransform", element.transform).Set("offset", offset).Set("duration", 0.5f);
     }
 
     static CollectDialogue BuildCollectDialogue(Transform game, TextMeshProUGUI coins)
     {
-        var dialogue = S.Node(game, "Collect", 0, 0, 1080, 1920).AddComponent<CollectDialogue>();
-        var panel = S.Add<Image>(dialogue.transform, "Panel", 0, 0, 900, 900).gameObject;
+        var dialogue = SceneBuilder.Node(game, "Collect", 0, 0, 1080, 1920).AddComponent<CollectDialogue>();
+        var panel = SceneBuilder.Add<Image>(dialogue.transform, "Panel", 0, 0, 900, 900).gameObject;
         panel.SetActive(false);
-        var collector = S.Node(dialogue.transform, "CoinCollector", 0, 190, 400, 400).AddComponent<CoinCollector>();
+        var collector = SceneBuilder.Node(dialogue.transform, "CoinCollector", 0, 190, 400, 400).AddComponent<CoinCollector>();
         var animator = collector.gameObject.AddComponent<Animator>();
         animator.AddState("Play", 2f, (0.5f, "OnCoinsReady"));
         animator.AddState("Play_Collectable", 1f, (0.3f, "OnQuickCoinsReady"));
         animator.AddState("Play_Challenge", 1f, (0.3f, "OnQuickCoinsReady"));
         for (int i = 0; i < 5; i++)
         {
-            var coin = S.Node(collector.transform, "Coin" + i, i * 40 - 80, 0, 60, 60);
-            S.Add<Image>(coin.transform, "Icon", 0, 0, 60, 60).color = Color.yellow;
+            var coin = SceneBuilder.Node(collector.transform, "Coin" + i, i * 40 - 80, 0, 60, 60);
+            SceneBuilder.Add<Image>(coin.transform, "Icon", 0, 0, 60, 60).color = Color.yellow;
         }
         collector.Set("currencyLabel", coins).Set("audioSource", collector.gameObject.AddComponent<AudioSource>())
-            .Set("cashSound", S.Clip("cash", 1f)).Set("audioCLips", new[] { S.Clip("coin_1", 0.2f), S.Clip("coin_2", 0.2f) });
+            .Set("cashSound", SceneBuilder.Clip("cash", 1f)).Set("audioCLips", new[] { SceneBuilder.Clip("coin_1", 0.2f), SceneBuilder.Clip("coin_2", 0.2f) });
         collector.gameObject.SetActive(false);
         return dialogue.Set("panel", panel)
-            .Set("titleText", S.Add<TextMeshProUGUI>(panel.transform, "Title", 0, 350, 800, 80))
-            .Set("descriptionText", S.Add<TextMeshProUGUI>(panel.transform, "Description", 0, 200, 800, 160))
-            .Set("amountText", S.Add<TextMeshProUGUI>(panel.transform, "Amount", 0, 50, 800, 80))
+            .Set("titleText", SceneBuilder.Add<TextMeshProUGUI>(panel.transform, "Title", 0, 350, 800, 80))
+            .Set("descriptionText", SceneBuilder.Add<TextMeshProUGUI>(panel.transform, "Description", 0, 200, 800, 160))
+            .Set("amountText", SceneBuilder.Add<TextMeshProUGUI>(panel.transform, "Amount", 0, 50, 800, 80))
             .Set("collectButton", Button(panel.transform, "Collect", -200, -300, "loc_collect"))
             .Set("collectDoubleButton", Button(panel.transform, "CollectDouble", 200, -300, "loc_collect_double"))
             .Set("coinCollector", collector);
@@ -219,27 +219,27 @@ public static class GameScene
 
     static PlayerLevelUpController BuildLevelUp(Transform game, EnviromentController environment)
     {
-        var levelUp = S.Node(game, "LevelUp", 0, 0, 1080, 1920).AddComponent<PlayerLevelUpController>();
+        var levelUp = SceneBuilder.Node(game, "LevelUp", 0, 0, 1080, 1920).AddComponent<PlayerLevelUpController>();
         var group = levelUp.gameObject.AddComponent<CanvasGroup>();
         var anim = levelUp.gameObject.AddComponent<Animation>();
         anim.AddClip("animation_player_level_up_show", 0.5f, t => group.alpha = t);
         anim.AddClip("animation_player_level_up_hide", 0.5f, t => group.alpha = 1 - t);
         var sound = levelUp.gameObject.AddComponent<AudioSource>();
         sound.playOnAwake = false;
-        sound.clip = S.Clip("level_up", 2f);
+        sound.clip = SceneBuilder.Clip("level_up", 2f);
         Button(levelUp.transform, "Close", 0, -600, "loc_continue").onClick.AddPersistentListener(levelUp, "HideUIPanel");
         return levelUp.Set("anim", anim)
-            .Set("titleText", S.Add<TextMeshProUGUI>(levelUp.transform, "Title", 0, 500, 900, 100))
-            .Set("levelText", S.Add<TextMeshProUGUI>(levelUp.transform, "Level", 0, 300, 300, 150))
-            .Set("strengthText", S.Add<TextMeshProUGUI>(levelUp.transform, "Strength", 0, 100, 800, 80))
-            .Set("currencyText", S.Add<TextMeshProUGUI>(levelUp.transform, "Currency", 0, 0, 800, 80))
+            .Set("titleText", SceneBuilder.Add<TextMeshProUGUI>(levelUp.transform, "Title", 0, 500, 900, 100))
+            .Set("levelText", SceneBuilder.Add<TextMeshProUGUI>(levelUp.transform, "Level", 0, 300, 300, 150))
+            .Set("strengthText", SceneBuilder.Add<TextMeshProUGUI>(levelUp.transform, "Strength", 0, 100, 800, 80))
+            .Set("currencyText", SceneBuilder.Add<TextMeshProUGUI>(levelUp.transform, "Currency", 0, 0, 800, 80))
             .Set("enviromentController", environment)
             .Set("delayNumbersIncrement", 0.5f).Set("incrementTime", 1f).Set("canvasGroup", group);
     }
 
     static DebugFeedbackTexts BuildDebugFeedback(Transform game)
     {
-        var panel = S.Node(game, "DebugFeedback", 0, -300, 1000, 300).AddComponent<DebugFeedbackTexts>();
+        var panel = SceneBuilder.Node(game, "DebugFeedback", 0, -300, 1000, 300).AddComponent<DebugFeedbackTexts>();
         panel.stringLists = new[]
         {
             Strings("PerfectStringsList", "loc_feedback_perfect", "loc_feedback_amazing"),
@@ -249,24 +249,24 @@ public static class GameScene
             .Set("PlayFeedbackButton", Button(panel.transform, "Play", 200, -100, "Play"))
             .Set("GetNextTypeButton", Button(panel.transform, "NextType", -200, -100, "Type"))
             .Set("GetNextIntButton", Button(panel.transform, "NextString", 0, -100, "String"))
-            .Set("showText", S.Add<TextMeshProUGUI>(panel.transform, "Show", 0, 50, 600, 60))
-            .Set("typeText", S.Add<TextMeshProUGUI>(panel.transform, "Type", -300, 50, 200, 60))
-            .Set("intText", S.Add<TextMeshProUGUI>(panel.transform, "Index", 300, 50, 100, 60));
+            .Set("showText", SceneBuilder.Add<TextMeshProUGUI>(panel.transform, "Show", 0, 50, 600, 60))
+            .Set("typeText", SceneBuilder.Add<TextMeshProUGUI>(panel.transform, "Type", -300, 50, 200, 60))
+            .Set("intText", SceneBuilder.Add<TextMeshProUGUI>(panel.transform, "Index", 300, 50, 100, 60));
     }
 
     static void BuildStore(StoreController store)
     {
         var root = store.transform;
         store.Set("canvas", store.gameObject.AddComponent<CanvasGroup>());
-        var mainPanel = S.Add<Image>(root, "MainPanel", 0, 0, 1080, 1920);
+        var mainPanel = SceneBuilder.Add<Image>(root, "MainPanel", 0, 0, 1080, 1920);
         mainPanel.gameObject.AddComponent<CanvasGroup>();
         var tapOutside = mainPanel.gameObject.AddComponent<Button>();
         tapOutside.onClick.AddPersistentListener(store, "OnTapOutside");
         store.Set("mainPanel", mainPanel).Set("mainPanelButton", tapOutside);
 
-        var bar = S.Add<Image>(root, "TabsBar", 0, -860, 1080, 200);
+        var bar = SceneBuilder.Add<Image>(root, "TabsBar", 0, -860, 1080, 200);
         store.Set("tabsBar", bar).Set("tabsBarColor", Color.white);
-        var tabs = S.Node(bar.transform, "Tabs", 0, 0, 1080, 200);
+        var tabs = SceneBuilder.Node(bar.transform, "Tabs", 0, 0, 1080, 200);
         var layout = tabs.AddComponent<HorizontalLayoutGroup>();
         layout.spacing = 10;
         var tabsAdjust = tabs.AddComponent<UiAdjustLayoutHorizontalGroup>();
@@ -274,7 +274,7 @@ public static class GameScene
         var group = tabs.AddComponent<ToggleGroup>();
         group.allowSwitchOff = true;
 
-        var panels = S.Node(root, "Panels", 0, 100, 1080, 1500).transform;
+        var panels = SceneBuilder.Node(root, "Panels", 0, 100, 1080, 1500).transform;
         var ids = (StoreController.CategoryId[])Enum.GetValues(typeof(StoreController.CategoryId));
         var colors = new[] { new Color(0.9f, 0.3f, 0.2f), new Color(0.2f, 0.5f, 0.9f), new Color(0.2f, 0.8f, 0.3f), Grey };
         var categoryType = typeof(StoreController).GetNestedType("Category", System.Reflection.BindingFlags.NonPublic);
@@ -282,15 +282,15 @@ public static class GameScene
         var panelObjects = new Dictionary<StoreController.CategoryId, RectTransform>();
         for (int i = 0; i < ids.Length; i++)
         {
-            var tab = S.Add<Image>(tabs.transform, ids[i] + "Tab", -400 + i * 260, 0, 240, 180).gameObject.AddComponent<Toggle>();
-            S.Add<TextMeshProUGUI>(tab.transform, "Label", 0, -60, 240, 50).text = "loc_tab_" + ids[i].ToString().ToLower();
+            var tab = SceneBuilder.Add<Image>(tabs.transform, ids[i] + "Tab", -400 + i * 260, 0, 240, 180).gameObject.AddComponent<Toggle>();
+            SceneBuilder.Add<TextMeshProUGUI>(tab.transform, "Label", 0, -60, 240, 50).text = "loc_tab_" + ids[i].ToString().ToLower();
             tab.group = group;
             tab.onValueChanged.AddPersistentListener(store, "OnTabSelected", tab);
             if (ids[i] == StoreController.CategoryId.Challenges)
             {
-                S.Add<Image>(tabs.transform, "ChallengesIndicator", -400, 80, 40, 40);
+                SceneBuilder.Add<Image>(tabs.transform, "ChallengesIndicator", -400, 80, 40, 40);
             }
-            var panel = S.Add<RectTransform>(panels, ids[i] + "Panel", 0, 0, 1080, 1500);
+            var panel = SceneBuilder.Add<RectTransform>(panels, ids[i] + "Panel", 0, 0, 1080, 1500);
             panelObjects[ids[i]] = panel;
             var category = Activator.CreateInstance(categoryType);
             category.Set("id", ids[i]).Set("tab", tab).Set("panel", panel).Set("color", colors[i]);
@@ -298,8 +298,8 @@ public static class GameScene
         }
         store.Set("categories", categories);
 
-        var inputBlocker = S.Add<Canvas>(root, "InputBlocker", 0, 0, 1080, 1920);
-        S.Add<Image>(inputBlocker.transform, "Blocker", 0, 0, 1080, 1920).gameObject.AddComponent<Button>().onClick.AddPersistentListener(store, "OnTapOnBlocker");
+        var inputBlocker = SceneBuilder.Add<Canvas>(root, "InputBlocker", 0, 0, 1080, 1920);
+        SceneBuilder.Add<Image>(inputBlocker.transform, "Blocker", 0, 0, 1080, 1920).gameObject.AddComponent<Button>().onClick.AddPersistentListener(store, "OnTapOnBlocker");
         inputBlocker.gameObject.SetActive(false);
         store.Set("inputBlocker", inputBlocker).Set("settingsCamera", new GameObject("SettingsCamera").AddComponent<Cinemachine.CinemachineVirtualCamera>());
 
@@ -315,12 +315,12 @@ public static class GameScene
         var cellScript = cell.AddComponent<StoreItemCell>();
         var button = cell.AddComponent<Image>().gameObject.AddComponent<Button>();
         button.onClick.AddPersistentListener(cellScript, "OnClick");
-        var toggle = S.Add<Image>(cell.transform, "Preview", 0, 0, 200, 200).gameObject.AddComponent<Toggle>();
+        var toggle = SceneBuilder.Add<Image>(cell.transform, "Preview", 0, 0, 200, 200).gameObject.AddComponent<Toggle>();
         cellScript.Set("button", button)
-            .Set("rim", S.Add<Image>(cell.transform, "Rim", 0, 0, 220, 220).gameObject.AddComponent<Selectable>())
+            .Set("rim", SceneBuilder.Add<Image>(cell.transform, "Rim", 0, 0, 220, 220).gameObject.AddComponent<Selectable>())
             .Set("toggle", toggle)
-            .Set("locked", S.Add<Image>(cell.transform, "Locked", 0, 0, 80, 80))
-            .Set("name", S.Add<TextMeshProUGUI>(cell.transform, "Name", 0, -120, 220, 40));
+            .Set("locked", SceneBuilder.Add<Image>(cell.transform, "Locked", 0, 0, 80, 80))
+            .Set("name", SceneBuilder.Add<TextMeshProUGUI>(cell.transform, "Name", 0, -120, 220, 40));
         store.Set("productCellPrefab", cellScript);
 
         var strips = new List<StoreItemData> { Item("loc_strip_random", "random", StoreItemData.ProductType.Strip), Item("loc_strip_default", "default", StoreItemData.ProductType.Strip) };
@@ -341,8 +341,8 @@ public static class GameScene
         List(stripsPanel, cell);
         List(ballsPanel, cell);
         var unlock = Button(stripsPanel, "Unlock", -300, -650, string.Empty);
-        S.Add<Image>(unlock.transform, "Glow", 0, 0, 260, 100).transform.SetAsFirstSibling();
-        S.Add<Image>(unlock.transform, "Coin", -80, 0, 50, 50).gameObject.AddComponent<Selectable>().transform.SetSiblingIndex(1);
+        SceneBuilder.Add<Image>(unlock.transform, "Glow", 0, 0, 260, 100).transform.SetAsFirstSibling();
+        SceneBuilder.Add<Image>(unlock.transform, "Coin", -80, 0, 50, 50).gameObject.AddComponent<Selectable>().transform.SetSiblingIndex(1);
         unlock.onClick.AddPersistentListener(store, "OnUnlock");
         var changeName = Button(stripsPanel, "ChangeName", 0, -650, "loc_change_name");
         changeName.onClick.AddPersistentListener(store, "OnChangeName");
@@ -355,7 +355,7 @@ public static class GameScene
     static void List(RectTransform panel, GameObject cell)
     {
         var scroll = panel.gameObject.AddComponent<LoopScrollRect>();
-        var content = S.Add<RectTransform>(panel, "Content", 0, 0, 1000, 1200);
+        var content = SceneBuilder.Add<RectTransform>(panel, "Content", 0, 0, 1000, 1200);
         content.gameObject.AddComponent<ToggleGroup>();
         var grid = content.gameObject.AddComponent<GridLayoutGroup>();
         grid.padding = new RectOffset(20, 20, 20, 20);
@@ -370,25 +370,25 @@ public static class GameScene
     {
         for (int i = 0; i < 3; i++)
         {
-            var cell = S.Node(panel, "Challenge" + i, 0, 450 - i * 300, 1000, 280).AddComponent<ChallengeCell>();
+            var cell = SceneBuilder.Node(panel, "Challenge" + i, 0, 450 - i * 300, 1000, 280).AddComponent<ChallengeCell>();
             var animator = cell.gameObject.AddComponent<Animator>();
             animator.AddState("New", 0.5f, (0.25f, "RefreshUI"));
             animator.AddState("Reset", 0.5f, (0.25f, "RefreshUI"));
             animator.AddState("Claimed", 0.5f, (0.25f, "RefreshUI"));
-            var reward = S.Node(cell.transform, "Reward", 350, 0, 250, 250);
-            var progress = S.Node(cell.transform, "Progress", -100, -60, 600, 80);
-            var cooldown = S.Node(cell.transform, "CoolDown", 0, 0, 1000, 280);
-            var slider = S.Add<Slider>(progress.transform, "Bar", 0, 0, 600, 40);
+            var reward = SceneBuilder.Node(cell.transform, "Reward", 350, 0, 250, 250);
+            var progress = SceneBuilder.Node(cell.transform, "Progress", -100, -60, 600, 80);
+            var cooldown = SceneBuilder.Node(cell.transform, "CoolDown", 0, 0, 1000, 280);
+            var slider = SceneBuilder.Add<Slider>(progress.transform, "Bar", 0, 0, 600, 40);
             var claim = Button(reward.transform, "Claim", 0, -80, "loc_claim");
             var reset = Button(cell.transform, "Reset", -450, 100, "loc_reset");
-            cell.Set("descriptionText", S.Add<TextMeshProUGUI>(cell.transform, "Description", -100, 60, 600, 80))
-                .Set("rewardTitleText", S.Add<TextMeshProUGUI>(reward.transform, "Title", 0, 80, 250, 50))
+            cell.Set("descriptionText", SceneBuilder.Add<TextMeshProUGUI>(cell.transform, "Description", -100, 60, 600, 80))
+                .Set("rewardTitleText", SceneBuilder.Add<TextMeshProUGUI>(reward.transform, "Title", 0, 80, 250, 50))
                 .Set("claimRewardText", claim.GetComponentInChildren<TextMeshProUGUI>(true))
-                .Set("newChallengeText", S.Add<TextMeshProUGUI>(cooldown.transform, "Title", 0, 40, 800, 60))
-                .Set("progress", S.Add<TextMeshProUGUI>(progress.transform, "Count", 0, 0, 200, 40))
-                .Set("rewardAmount", S.Add<TextMeshProUGUI>(reward.transform, "Amount", 0, 0, 250, 60))
-                .Set("newChallengeTimer", S.Add<TextMeshProUGUI>(cooldown.transform, "Timer", 0, -40, 400, 60))
-                .Set("progressFillBar", S.Add<Image>(slider.transform, "Fill", 0, 0, 600, 40))
+                .Set("newChallengeText", SceneBuilder.Add<TextMeshProUGUI>(cooldown.transform, "Title", 0, 40, 800, 60))
+                .Set("progress", SceneBuilder.Add<TextMeshProUGUI>(progress.transform, "Count", 0, 0, 200, 40))
+                .Set("rewardAmount", SceneBuilder.Add<TextMeshProUGUI>(reward.transform, "Amount", 0, 0, 250, 60))
+                .Set("newChallengeTimer", SceneBuilder.Add<TextMeshProUGUI>(cooldown.transform, "Timer", 0, -40, 400, 60))
+                .Set("progressFillBar", SceneBuilder.Add<Image>(slider.transform, "Fill", 0, 0, 600, 40))
                 .Set("progressSlider", slider)
                 .Set("progressBarIncompleteColour", Color.yellow).Set("progressBarCompleteColour", Color.green)
                 .Set("rewardAvailableTextColour", Color.green).Set("rewardUnavailableTextColour", Grey)
@@ -396,13 +396,13 @@ public static class GameScene
                 .Set("rewardSection", reward).Set("coolDownSection", cooldown).Set("progressSection", progress);
         }
 
-        var toaster = S.Node(store.transform, "Toaster", 0, 800, 1000, 200).AddComponent<ChallengeToaster>();
+        var toaster = SceneBuilder.Node(store.transform, "Toaster", 0, 800, 1000, 200).AddComponent<ChallengeToaster>();
         var toasterAnimator = toaster.gameObject.AddComponent<Animator>();
         toasterAnimator.AddState("show", 0.5f);
         toasterAnimator.AddState("hide", 0.5f);
         Button(toaster.transform, "Close", 450, 50, "x").onClick.AddPersistentListener(toaster, "ButtonHideToaster");
-        toaster.Set("descriptionText", S.Add<TextMeshProUGUI>(toaster.transform, "Description", -100, 30, 700, 80))
-            .Set("completeText", S.Add<TextMeshProUGUI>(toaster.transform, "Complete", -100, -40, 700, 60))
+        toaster.Set("descriptionText", SceneBuilder.Add<TextMeshProUGUI>(toaster.transform, "Description", -100, 30, 700, 80))
+            .Set("completeText", SceneBuilder.Add<TextMeshProUGUI>(toaster.transform, "Complete", -100, -40, 700, 60))
             .Set("showChallengesButton", Button(toaster.transform, "Show", 350, -40, "loc_show"))
             .Set("toasterAnimator", toasterAnimator);
         var timer = store.gameObject.AddComponent<ChallengesTimer>();
@@ -427,18 +427,18 @@ public static class GameScene
 
     static Toggle Switch(Transform parent, string name, float y)
     {
-        var toggle = S.Add<Image>(parent, name, 0, y, 300, 100).gameObject.AddComponent<Toggle>();
+        var toggle = SceneBuilder.Add<Image>(parent, name, 0, y, 300, 100).gameObject.AddComponent<Toggle>();
         toggle.isOn = true;
-        S.Add<Image>(toggle.transform, "Off", 0, 0, 100, 100);
-        S.Add<Image>(toggle.transform, "On", 0, 0, 100, 100);
-        S.Add<TextMeshProUGUI>(toggle.transform, "Label", -250, 0, 200, 100).text = "loc_setting_" + name.ToLower();
+        SceneBuilder.Add<Image>(toggle.transform, "Off", 0, 0, 100, 100);
+        SceneBuilder.Add<Image>(toggle.transform, "On", 0, 0, 100, 100);
+        SceneBuilder.Add<TextMeshProUGUI>(toggle.transform, "Label", -250, 0, 200, 100).text = "loc_setting_" + name.ToLower();
         return toggle;
     }
 
     static Button Button(Transform parent, string name, float x, float y, string label)
     {
-        var button = S.Add<Image>(parent, name, x, y, 240, 80).gameObject.AddComponent<UnityEngine.UI.Button>();
-        S.Add<TextMeshProUGUI>(button.transform, "Label", 0, 0, 240, 80).text = label;
+        var button = SceneBuilder.Add<Image>(parent, name, x, y, 240, 80).gameObject.AddComponent<UnityEngine.UI.Button>();
+        SceneBuilder.Add<TextMeshProUGUI>(button.transform, "Label", 0, 0, 240, 80).text = label;
         return button;
     }
 

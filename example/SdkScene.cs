@@ -11,25 +11,25 @@ public static class SdkScene
     public static void Build()
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
-        var canvas = S.Add<Canvas>(null, "Canvas", 540, 960, 1080, 1920).transform;
+        var canvas = SceneBuilder.Add<Canvas>(null, "Canvas", 540, 960, 1080, 1920).transform;
         canvas.gameObject.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080, 1920);
-        var graph = S.Add<Image>(canvas, "FPSGraph", 0, 900, 326, 60).gameObject.AddComponent<FPSGraph>();
+        var graph = SceneBuilder.Add<Image>(canvas, "FPSGraph", 0, 900, 326, 60).gameObject.AddComponent<FPSGraph>();
 
-        var tabs = S.Node(canvas, "Tabs", 0, 800, 1080, 100).transform;
-        var views = S.Node(canvas, "Views", 0, -100, 1080, 1600).transform;
+        var tabs = SceneBuilder.Node(canvas, "Tabs", 0, 800, 1080, 100).transform;
+        var views = SceneBuilder.Node(canvas, "Views", 0, -100, 1080, 1600).transform;
         var names = new[] { "Sauce", "Ads", "CrossPromo", "Buttons" };
         var tabButtons = new Button[names.Length];
         var tabViews = new GameObject[names.Length];
         for (int i = 0; i < names.Length; i++)
         {
             tabButtons[i] = ButtonAt(tabs, names[i], -405 + i * 270, 0, names[i]);
-            tabViews[i] = S.Node(views, names[i], 0, 0, 1080, 1600);
+            tabViews[i] = SceneBuilder.Node(views, names[i], 0, 0, 1080, 1600);
         }
         canvas.gameObject.AddComponent<TestSceneMenu>().Set("_tabButtons", tabButtons).Set("_tabViews", tabViews);
 
         // The SDK tester: one button a method, as the scene's buttons call them.
         var sauce = tabViews[0].AddComponent<DalmevanSauceTester>();
-        sauce.Set("_cohortText", S.Add<Text>(tabViews[0].transform, "Cohort", 0, 750, 1000, 60));
+        sauce.Set("_cohortText", SceneBuilder.Add<Text>(tabViews[0].transform, "Cohort", 0, 750, 1000, 60));
         var methods = new[] { "StartGame", "FinishGame", "CustomEvent", "ToggleBanner", "ShowBanner", "ShowInterstitial", "ShowRewardedVideo",
             "TogglePremium", "Purchase", "RestorePurchases", "EnablePremium", "TryToShowAppRater", "ShowAppRater", "ShowGDPRSettings" };
         for (int i = 0; i < methods.Length; i++)
@@ -44,11 +44,11 @@ public static class SdkScene
         // The ad networks: one row of buttons a network, from the NetworkTestAdUnits assets.
         var row = Engine.CreatePrefab("NetworkAdsButtons");
         var rowButtons = row.AddComponent<NetworkAdsButtons>();
-        rowButtons.Set("label", S.Add<Text>(row.transform, "Label", -400, 0, 250, 80))
+        rowButtons.Set("label", SceneBuilder.Add<Text>(row.transform, "Label", -400, 0, 250, 80))
             .Set("bannerBtn", ButtonAt(row.transform, "Banner", -150, 0, "Banner"))
             .Set("fsBtn", ButtonAt(row.transform, "Interstitial", 100, 0, "Interstitial"))
             .Set("rvBtn", ButtonAt(row.transform, "RewardedVideo", 350, 0, "Rewarded"));
-        var container = S.Node(tabViews[1].transform, "Networks", 0, 300, 1080, 1000).transform;
+        var container = SceneBuilder.Node(tabViews[1].transform, "Networks", 0, 300, 1080, 1000).transform;
         tabViews[1].AddComponent<DalmevanAdsTester>()
             .Set("_adsContainer", container)
             .Set("_adsPrefab", rowButtons)
@@ -63,10 +63,10 @@ public static class SdkScene
 
         // The cross-promo.
         var promo = tabViews[2].AddComponent<DalmevanCrossPromoTester>();
-        promo.Set("_status", S.Add<Text>(tabViews[2].transform, "Status", 0, 700, 600, 60))
-            .Set("_gameName", S.Add<Text>(tabViews[2].transform, "GameName", 0, 600, 600, 60));
-        promo.DefaultCrossPromo = S.Node(tabViews[2].transform, "DefaultCrossPromo", 0, 0, 600, 400);
-        promo.SquareCrossPromo = S.Node(tabViews[2].transform, "SquareCrossPromo", 0, -450, 400, 400);
+        promo.Set("_status", SceneBuilder.Add<Text>(tabViews[2].transform, "Status", 0, 700, 600, 60))
+            .Set("_gameName", SceneBuilder.Add<Text>(tabViews[2].transform, "GameName", 0, 600, 600, 60));
+        promo.DefaultCrossPromo = SceneBuilder.Node(tabViews[2].transform, "DefaultCrossPromo", 0, 0, 600, 400);
+        promo.SquareCrossPromo = SceneBuilder.Node(tabViews[2].transform, "SquareCrossPromo", 0, -450, 400, 400);
         promo.SquareCrossPromo.SetActive(false);
         ButtonAt(tabViews[2].transform, "Toggle", -200, 500, "Toggle cross-promo").onClick.AddPersistentListener(promo, "ToggleCrossPromo");
         ButtonAt(tabViews[2].transform, "DeleteCache", 200, 500, "Delete cache").onClick.AddPersistentListener(promo, "DeleteCache");
@@ -83,8 +83,8 @@ public static class SdkScene
 
     static Button ButtonAt(Transform parent, string name, float x, float y, string label)
     {
-        var button = S.Add<Image>(parent, name, x, y, 240, 80).gameObject.AddComponent<Button>();
-        S.Add<Text>(button.transform, "Text", 0, 0, 240, 80).text = label;
+        var button = SceneBuilder.Add<Image>(parent, name, x, y, 240, 80).gameObject.AddComponent<Button>();
+        SceneBuilder.Add<Text>(button.transform, "Text", 0, 0, 240, 80).text = label;
         return button;
     }
 
@@ -100,9 +100,9 @@ public static class SdkScene
 
     static void SdkButton(Transform parent, string name, float y, SdkButtonContent content)
     {
-        var sdkButton = S.Node(parent, name, 0, y, 1000, 150).AddComponent<SdkButton>();
+        var sdkButton = SceneBuilder.Node(parent, name, 0, y, 1000, 150).AddComponent<SdkButton>();
         var button = ButtonAt(sdkButton.transform, "Button", 300, 0, "Test");
-        sdkButton.Set("_label", S.Add<Text>(sdkButton.transform, "Label", -200, 0, 500, 80))
+        sdkButton.Set("_label", SceneBuilder.Add<Text>(sdkButton.transform, "Label", -200, 0, 500, 80))
             .Set("_button", button)
             .Set("_btnText", button.GetComponentInChildren<Text>(true));
         sdkButton.SetContent(content);
