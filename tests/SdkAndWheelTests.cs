@@ -9,7 +9,7 @@ using Xunit;
 
 public class SdkAndWheelTests : Scene
 {
-    const string V = "Canvas/Views/", Row = V + "Ads/Networks/NetworkAdsButtons(Clone)";
+    const string Views = "Canvas/Views/", Row = Views + "Ads/Networks/NetworkAdsButtons(Clone)";
 
     void Btn(string path, Color color, string text)
     {
@@ -21,7 +21,7 @@ public class SdkAndWheelTests : Scene
     {
         Run("click Canvas/Tabs/Ads");
         Run("run 0.02");
-        return Find<Transform>(V + "Ads/Networks").Cast<Transform>().Select(t => t.Find("Label").GetComponent<Text>().text).ToArray();
+        return Find<Transform>(Views + "Ads/Networks").Cast<Transform>().Select(t => t.Find("Label").GetComponent<Text>().text).ToArray();
     }
 
     int At(string line) { return Log.FindIndex(l => l.Contains(line)); }
@@ -46,10 +46,10 @@ public class SdkAndWheelTests : Scene
         foreach (var b in new[] { "StartGame", "FinishGame", "CustomEvent", "ToggleBanner", "ShowInterstitial", "ShowRewardedVideo", "TogglePremium",
             "ShowBanner", "Purchase", "RestorePurchases", "TryToShowAppRater", "ShowAppRater", "ShowGDPRPopup1", "ShowGDPRSettings" })
         {
-            Assert.Equal("", Run("click " + V + "Sauce/" + b));
+            Assert.Equal("", Run("click " + Views + "Sauce/" + b));
         }
         Run("run 0.1");
-        Assert.Equal("Cohort : B", Find<Text>(V + "Sauce/Cohort").text);
+        Assert.Equal("Cohort : B", Find<Text>(Views + "Sauce/Cohort").text);
         foreach (var line in new[] { "[DalmevanSauce] Event: game started", "[DalmevanSauce] Event: My custom event (Test Int = 123",
             "BANNER DISPLAYED (Toggle): 50", "BANNER DISPLAYED: 0", "INTERSTITIAL COMPLETE", "REWARDEDVIDEO COMPLETE (watched : True)",
             "Purchase failed for product : io.dalmevan.iap.nonconsumable", "nothing to restore", "[GDPR] Popup 1 shown", "Settings has been closed." })
@@ -72,10 +72,10 @@ public class SdkAndWheelTests : Scene
         Run("click " + Row + "/Interstitial");
         Run("run 0.05");
         Btn(Row + "/Interstitial", Color.yellow, "1/1 ");
-        Run("click " + V + "Ads/LoadAll");
-        Assert.False(Find<Button>(V + "Ads/LoadAll").interactable);
+        Run("click " + Views + "Ads/LoadAll");
+        Assert.False(Find<Button>(Views + "Ads/LoadAll").interactable);
         Run("run 0.5");
-        Assert.True(Find<Button>(V + "Ads/LoadAll").interactable);
+        Assert.True(Find<Button>(Views + "Ads/LoadAll").interactable);
         Btn(Row + "/Interstitial", Color.green, "2/2 ");
         Btn(Row + "[1]/Banner", Color.green, "1/1 ");
         Btn(Row + "[1]/RewardedVideo", Color.green, "1/1 ");
@@ -93,7 +93,7 @@ public class SdkAndWheelTests : Scene
     {
         Environment.SetEnvironmentVariable("DALMEVAN_NO_FILL", "mopub_banner mopub_interstitial");
         Load("sdk");
-        typeof(DalmevanAdsTester).GetField("_adNetworkDebugFilter", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Find<DalmevanAdsTester>(V + "Ads"), "admob MOPUB");
+        typeof(DalmevanAdsTester).GetField("_adNetworkDebugFilter", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Find<DalmevanAdsTester>(Views + "Ads"), "admob MOPUB");
         Assert.Equal(new[] { "Mopub" }, OpenAds());
         foreach (var b in new[] { "/Banner", "/Interstitial" })
         {
@@ -119,24 +119,24 @@ public class SdkAndWheelTests : Scene
     {
         Load("sdk");
         Run("click Canvas/Tabs/CrossPromo");
-        var name = Find<Text>(V + "CrossPromo/GameName");
+        var name = Find<Text>(Views + "CrossPromo/GameName");
         name.text = "stale";
-        Run("click " + V + "CrossPromo/Toggle");
+        Run("click " + Views + "CrossPromo/Toggle");
         Run("run 0.05");
         Assert.Equal("", name.text);
         Assert.Contains("Failed!", Log);
-        Run("click " + V + "CrossPromo/Toggle");
+        Run("click " + Views + "CrossPromo/Toggle");
         Environment.SetEnvironmentVariable("DALMEVAN_CROSSPROMO_GAME", "Snake Run");
-        Run("click " + V + "CrossPromo/Toggle");
+        Run("click " + Views + "CrossPromo/Toggle");
         Run("run 0.05");
-        Assert.Equal("Shown", Find<Text>(V + "CrossPromo/Status").text);
+        Assert.Equal("Shown", Find<Text>(Views + "CrossPromo/Status").text);
         Assert.Equal("Snake Run", name.text);
         var cache = Path.Combine(Application.temporaryCachePath, "DalmevanAds");
         Assert.True(Directory.Exists(cache));
-        Run("click " + V + "CrossPromo/DeleteCache");
+        Run("click " + Views + "CrossPromo/DeleteCache");
         Assert.False(Directory.Exists(cache));
-        Run("click " + V + "CrossPromo/Toggle");
-        Assert.Equal("Hidden", Find<Text>(V + "CrossPromo/Status").text);
+        Run("click " + Views + "CrossPromo/Toggle");
+        Assert.Equal("Hidden", Find<Text>(Views + "CrossPromo/Status").text);
         Assert.Equal("", name.text);
     }
 
@@ -145,16 +145,16 @@ public class SdkAndWheelTests : Scene
     {
         Load("sdk");
         var tabs = new[] { "Sauce", "Ads", "CrossPromo", "Buttons" };
-        Assert.Equal(new[] { true, false, false, false }, tabs.Select(t => Host.Find(V + t).activeSelf));
+        Assert.Equal(new[] { true, false, false, false }, tabs.Select(t => Host.Find(Views + t).activeSelf));
         Run("click Canvas/Tabs/Buttons");
-        Assert.Equal(new[] { false, false, false, true }, tabs.Select(t => Host.Find(V + t).activeSelf));
+        Assert.Equal(new[] { false, false, false, true }, tabs.Select(t => Host.Find(Views + t).activeSelf));
         Assert.Equal(new[] { true, true, true, false }, tabs.Select(t => Find<Button>("Canvas/Tabs/" + t).interactable));
-        Run("click " + V + "Buttons/GdprAnswers/Button");
-        Run("click " + V + "Buttons/PurchaseCompletes/Button");
-        Btn(V + "Buttons/GdprAnswers/Button", Color.blue, "Testing...");
+        Run("click " + Views + "Buttons/GdprAnswers/Button");
+        Run("click " + Views + "Buttons/PurchaseCompletes/Button");
+        Btn(Views + "Buttons/GdprAnswers/Button", Color.blue, "Testing...");
         Run("run 0.05");
-        Btn(V + "Buttons/GdprAnswers/Button", Color.green, "Success!");
-        Btn(V + "Buttons/PurchaseCompletes/Button", Color.red, "FAILED");
+        Btn(Views + "Buttons/GdprAnswers/Button", Color.green, "Success!");
+        Btn(Views + "Buttons/PurchaseCompletes/Button", Color.red, "FAILED");
     }
 
     [Fact]
