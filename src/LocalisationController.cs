@@ -46,8 +46,8 @@ public class LocalisationController
         {
             if (androidLocaleObject == null)
             {
-                AndroidJavaClass local = new AndroidJavaClass("java.util.Locale");
-                androidLocaleObject = local.CallStatic<AndroidJavaObject>("getDefault", new object[0]);
+                AndroidJavaClass localeClass = new AndroidJavaClass("java.util.Locale");
+                androidLocaleObject = localeClass.CallStatic<AndroidJavaObject>("getDefault", new object[0]);
             }
             return androidLocaleObject;
         }
